@@ -1,0 +1,76 @@
+using System.Collections;
+using Evrario.Market;
+using EvrarioObjects;
+using EvrarioRequests;
+using UnityEngine;
+using Core.Utils;
+using Core.Analytics;
+
+namespace LooperServers
+{
+	public class LevelServer : Core.Utils.BaseServer
+	{
+        private IDelegate   m_delegate; 
+
+        public LevelServer(IDelegate myDelegate) : base(myDelegate as RequestBaseBehaviour)
+        {
+            m_delegate = myDelegate;
+        }
+
+        public void GetLevels(bool force)
+        {
+            BaseOptions options = new BaseOptions();
+            // A timeout of 0 forces a fetch. Otherwise 5000 reuses a recent cached response
+            // instead of requesting on every visit.
+            options.cacheTimeOut = force ? 0 : 5000;// Never request every time you come to this screen
+			options.requestGroupId = GetRequestGroup();
+
+            Evrario.CacheSearchCriteria levelCacheSearch = new Evrario.CacheSearchCriteria();
+            levelCacheSearch.type = typeof(LooperServerObject.Level);
+			// Levels are searched in the cache but are not added to the server response.
+			levelCacheSearch.includeInServerResponse = false;
+
+            // The curve data and level order are pulled from the cache alongside the levels.
+            Evrario.CacheSearchCriteria[] helperCacheSearch = new Evrario.CacheSearchCriteria[2];
+            helperCacheSearch[0] = new Evrario.CacheSearchCriteria();
+            helperCacheSearch[0].type = typeof(LooperServerObject.LevelBezierInfo);
+
+            helperCacheSearch[1] = new Evrario.CacheSearchCriteria();
+            helperCacheSearch[1].type = typeof(EvrarioObjects.LevelOrder);
+            
+            LooperRequests.LevelRequest.GetLevels(options, levelCacheSearch, helperCacheSearch, GetLevelsFailedCallback, GetLevelsSuccessCallback, CacheCallBack);
+        }
+
+        #region Callbacks
+
+        public void GetLevelsSuccessCallback(Evrario.ResponseObjectHandler objHandler)
+        {
+            m_delegate.GetLevelsSuccess(objHandler);
+        }
+
+        /// <summary>
+        /// Failures are not passed to the delegate; GetLevelsFail is never called from here.
+        /// </summary>
+        public void GetLevelsFailedCallback(Hashtable error)
+        {
+
+        }
+
+        /// <summary>
+        /// Can run before the success callback, delivering cached levels first.
+        /// </summary>
+        public void CacheCallBack(Evrario.ResponseObjectHandler objHandler)
+        {
+            m_delegate.GetLevelsCache(objHandler);
+        }
+
+        public interface IDelegate
+        {
+            void GetLevelsSuccess(Evrario.ResponseObjectHandler objHandler);
+            void GetLevelsCache(Evrario.ResponseObjectHandler objHandler);
+            void GetLevelsFail(Hashtable error);
+        }
+
+        #endregion
+    }
+}
