@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using Evrario;
-using Evrario.Market;
-using EvrarioObjects;
+using Kanga;
+using Kanga.Market;
+using KangaObjects;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
-using AnimationOrTween;
 using Core.Debugging;
 using Core.Analytics;
 using Core.Utils;
@@ -88,9 +86,9 @@ public class DebuggingGUI : MonoBehaviour
 
 	private void SetABTestColors()
 	{
-		// This reads settings from Evrario.GameSettingsManager, while SetInitialInfo uses
+		// This reads settings from Kanga.GameSettingsManager, while SetInitialInfo uses
 		// LooperGameSettingsManager.
-		GameSettings settings = MonoSingleton<Evrario.GameSettingsManager>.Instance.GetGameSettings();
+		GameSettings settings = MonoSingleton<Kanga.GameSettingsManager>.Instance.GetGameSettings();
 		m_mainToggleText.text = settings.abGroup;
 		m_mainToggle.color = Color.green;
 	}
@@ -132,7 +130,7 @@ public class DebuggingGUI : MonoBehaviour
 		for ( int i = 0; i < allAccessors.Count; i++ )
 		{
 			// Accessors with no matching inventory item are skipped.
-			EvrarioObjects.InventoryItem item = MonoSingleton<InventoryItemManager >.Instance.GetInventoryItemWithClientID(allAccessors[i].clientID);
+			KangaObjects.InventoryItem item = MonoSingleton<InventoryItemManager >.Instance.GetInventoryItemWithClientID(allAccessors[i].clientID);
 			if ( item != null )
 			{
 				// Grants a quantity of 1 for each unlockable item.

@@ -2,8 +2,6 @@ using Core;
 using Core.Ads;
 using Core.Events;
 using Core.Localisation;
-using Core.Tutorial;
-using Core.UI;
 using Core.Utils;
 using KangaObjects;
 using Kanga;

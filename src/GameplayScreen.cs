@@ -5,12 +5,12 @@ using UnityEngine.UI;
 using Core.Utils;
 using UI;
 using UI.Popups;
-using EvrarioObjects;
+using KangaObjects;
 using Core.XP;
 using Core.Events;
 using Core.Localisation;
-using Evrario;
-using Evrario.Market;
+using Kanga;
+using Kanga.Market;
 
 public class GameplayScreen : XPBarScreen
 {

@@ -1,4 +1,4 @@
-using EvrarioObjects;
+using KangaObjects;
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Utils;

@@ -6,7 +6,7 @@ using LooperServerObject;
 using Core;
 using Core.Audio;
 using Core.Utils;
-using Evrario.Market;
+using Kanga.Market;
 using UnityEngine.Audio;
 
 

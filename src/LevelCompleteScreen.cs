@@ -2,7 +2,7 @@ using UnityEngine;
 using Core;
 using Core.Utils;
 using Core.Audio;
-using Evrario.Market;
+using Kanga.Market;
 
 public class LevelCompleteScreen : MonoBehaviour 
 {

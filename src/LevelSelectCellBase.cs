@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UI;
 using UI.Popups;
 using Core.Localisation;
-using EvrarioObjects;
+using KangaObjects;
 
 /// <summary>
 /// Base for level-select cells: Configure derives the displayed state and SetState maps it to one

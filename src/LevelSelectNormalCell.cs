@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UI;
 using UI.Popups;
 using Core.Localisation;
-using EvrarioObjects;
+using KangaObjects;
 using Core.Utils;
 
 public class LevelSelectNormalCell : LevelSelectCellBase

@@ -1,7 +1,6 @@
 using Core.Utils;
 using KangaObjects;
 using Kanga;
-using Kanga.Utils;
 
 /// <summary>
 /// Makes the shared settings manager hold the game-specific settings type.

@@ -57,7 +57,7 @@ public class LooperPopUpSubscription : PopUpSubscription
         LooperServerObject.LooperGameSettings gameSettings = LooperGameSettingsManager.Instance.GetGameSettings();
         string monthlyProdID = LooperProducts.GetSubscriptionMonthlyProductID();
         if (!string.IsNullOrEmpty(monthlyProdID)){
-            EvrarioObjects.Product product = Core.Utils.MonoSingleton<Evrario.Market.ProductManager>.Instance.GetProductWithClientID(LooperProducts.GetSubscriptionMonthlyProductID());
+            KangaObjects.Product product = Core.Utils.MonoSingleton<Kanga.Market.ProductManager>.Instance.GetProductWithClientID(LooperProducts.GetSubscriptionMonthlyProductID());
             if (product != null) {
                 m_subMonthButtonTextSubsLength.text = string.Format(Core.Localisation.TextManager.Get("SubscriptionPopup.CostMonth"), gameSettings.looperSubscriptionSettings.subscriptionLengthMonthly);
                 // The price comes from the store product, so it is already formatted for the
@@ -101,7 +101,7 @@ public class LooperPopUpSubscription : PopUpSubscription
         }
         else
         {
-            Core.Utils.MonoSingleton<Evrario.Market.ProductManager>.Instance.BuyProduct(LooperProducts.GetSubscriptionMonthlyProductID(), OnPurchasedSubscription);;
+            Core.Utils.MonoSingleton<Kanga.Market.ProductManager>.Instance.BuyProduct(LooperProducts.GetSubscriptionMonthlyProductID(), OnPurchasedSubscription);;
         }
     }
 
@@ -129,7 +129,7 @@ public class LooperPopUpSubscription : PopUpSubscription
         {
             // The weekly product ID comes from the product manager, while the monthly one comes
             // from LooperProducts.
-            Core.Utils.MonoSingleton<Evrario.Market.ProductManager>.Instance.BuyProduct(Core.Utils.MonoSingleton<Evrario.Market.ProductManager>.Instance.GetSubscriptionProductID(), OnPurchasedSubscription);;
+            Core.Utils.MonoSingleton<Kanga.Market.ProductManager>.Instance.BuyProduct(Core.Utils.MonoSingleton<Kanga.Market.ProductManager>.Instance.GetSubscriptionProductID(), OnPurchasedSubscription);;
         }
     }
 
@@ -137,9 +137,9 @@ public class LooperPopUpSubscription : PopUpSubscription
     /// Only a successful purchase closes the popup; any other result leaves it open so the player
     /// can retry or close.
     /// </summary>
-    private void OnPurchasedSubscription(EvrarioObjects.Product product, Evrario.Market.ProductManager.PurchaseResult result)
+    private void OnPurchasedSubscription(KangaObjects.Product product, Kanga.Market.ProductManager.PurchaseResult result)
     {
-        if (result == Evrario.Market.ProductManager.PurchaseResult.SUCCESS)
+        if (result == Kanga.Market.ProductManager.PurchaseResult.SUCCESS)
         {
             OnClosePressed();
             if (m_callback != null)

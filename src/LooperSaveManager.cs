@@ -2,7 +2,6 @@ using Core.Utils;
 using UI;
 using UnityEngine;
 using Kanga.Save;
-using Kanga.Utils;
 using LooperServerObject;
 
 public class LooperSaveManager : KangaSaveDataManager

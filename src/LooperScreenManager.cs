@@ -1,5 +1,4 @@
 using UI;
-using Core.UI;
 using Core.Utils;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Evrario;
+using Kanga;
 using Core.Utils;
 using UI.Popups;
 

@@ -1,15 +1,12 @@
 using Core.Analytics;
 using Core.Events;
-using Core.Tutorial;
 using Core.Utils;
 using KangaObjects;
 using Kanga;
 using Kanga.Market;
-using Kanga.Utils;
 using UI;
 using UnityEngine;
 using Core;
-using Kanga.Rewards;
 using Kanga.Save;
 
 /// <summary>

@@ -1,10 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using EvrarioObjects;
+using KangaObjects;
 using Core.Notifications;
 using Core.XP;
 using UI;
-using UI.Transitions;
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Utils;
@@ -86,7 +85,7 @@ public class MonoCategoryCustomiseScreen : XPBarScreen, ITableViewDataSource
     /// </summary>
     private void ConfigVIP()
     {
-        bool subsEnabled = Core.Utils.MonoSingleton<Evrario.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
+        bool subsEnabled = Core.Utils.MonoSingleton<Kanga.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
         bool subsProdEnabled = LooperProducts.HasSubscriptionProduct();
         LooperServerObject.LooperGameSettings gameSettings = LooperGameSettingsManager.Instance.GetGameSettings();
         bool showIfXDaysOld = false;
@@ -148,19 +147,19 @@ public class MonoCategoryCustomiseScreen : XPBarScreen, ITableViewDataSource
 		// Items are sorted before the subscription items are inserted, so those inserts stay where
 		// they are put.
 		m_inventoryItems.Sort(SortItems);
-        bool subsEnabled = Core.Utils.MonoSingleton<Evrario.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
+        bool subsEnabled = Core.Utils.MonoSingleton<Kanga.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
         bool subsProdEnabled = LooperProducts.HasSubscriptionProduct();
         // only do this if we have the subscriptions is turned on
         if (subsEnabled && subsProdEnabled)
         {
             // we want to check subs themed items too
-            List<Product> allSubsProducts = Core.Utils.MonoSingleton<Evrario.Market.ProductManager>.Instance.GetAllShopProducts(CATEGORY_SUBSCRIPTIONS);
+            List<Product> allSubsProducts = Core.Utils.MonoSingleton<Kanga.Market.ProductManager>.Instance.GetAllShopProducts(CATEGORY_SUBSCRIPTIONS);
             foreach (Product subProduct in allSubsProducts)
             {
                 List<string> codes = subProduct.GetInventoryItemCodes();
                 foreach (string code in codes)
                 {
-                    InventoryItem item = Core.Utils.MonoSingleton<Evrario.Market.InventoryItemManager>.Instance.GetInventoryItem(code);
+                    InventoryItem item = Core.Utils.MonoSingleton<Kanga.Market.InventoryItemManager>.Instance.GetInventoryItem(code);
                     if (item != null)
                     {
                         InventoryItemAccessor itemInfo = InventoryItemThemeManager.Instance.GetItemInformation(item.clientID);

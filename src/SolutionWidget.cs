@@ -24,7 +24,7 @@ public class SolutionWidget : VideoRewardWidgetBase
 	protected override void Start()
 	{
 		base.Start();
-        bool subsEnabled = Core.Utils.MonoSingleton<Evrario.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
+        bool subsEnabled = Core.Utils.MonoSingleton<Kanga.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
         bool subsProdEnabled = LooperProducts.HasSubscriptionProduct();
 		if( subsEnabled && subsProdEnabled && !IsActivated())
 		{
@@ -40,7 +40,7 @@ public class SolutionWidget : VideoRewardWidgetBase
 	protected override void Hide()
 	{
 		base.Hide();
-        bool subsEnabled = Core.Utils.MonoSingleton<Evrario.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
+        bool subsEnabled = Core.Utils.MonoSingleton<Kanga.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
         bool subsProdEnabled = LooperProducts.HasSubscriptionProduct();
 		if( subsEnabled && subsProdEnabled && !IsActivated())
 		{
@@ -93,7 +93,7 @@ public class SolutionWidget : VideoRewardWidgetBase
 
 	protected override void ActivateRewards()
 	{
-        bool subsEnabled = Core.Utils.MonoSingleton<Evrario.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
+        bool subsEnabled = Core.Utils.MonoSingleton<Kanga.Market.SubscriptionManager>.Instance.GetSubscriptionEnabled();
         bool subsProdEnabled = LooperProducts.HasSubscriptionProduct();
 		// Subscribers skip both the network check and the ad.
 		if( subsEnabled && subsProdEnabled)
@@ -148,7 +148,7 @@ public class SolutionWidget : VideoRewardWidgetBase
 		myList.Add(new Core.Analytics.Dispatcher.Param("level_number", levelNumber));
 		myList.Add(new Core.Analytics.Dispatcher.Param("level_id", levelId));
 		// we want to send the vip status too
-		bool vip = Core.Utils.MonoSingleton<Evrario.Market.ProductManager>.Instance.HasPurchasedSubscription();
+		bool vip = Core.Utils.MonoSingleton<Kanga.Market.ProductManager>.Instance.HasPurchasedSubscription();
 		myList.Add(new Core.Analytics.Dispatcher.Param("vip", vip ? 1 : 0));
 		Core.Analytics.Dispatcher.SendEvent(GetAcceptedAnalytic(), myList.ToArray());
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UI;
 using Core.Localisation;
-using EvrarioObjects;
+using KangaObjects;
 using UI.Popups;
 using Core.Utils;
 

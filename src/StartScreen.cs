@@ -2,14 +2,13 @@ using UI;
 using UI.Popups;
 using UnityEngine;
 using UnityEngine.UI;
-using EvrarioObjects;
+using KangaObjects;
 using Core.Analytics;
 using Core.Utils;
 using Core.Audio;
-using Evrario;
-using Evrario.Market;
+using Kanga;
+using Kanga.Market;
 using Core.Ads;
-using Evrario.Social.Rewards;
 using Core.XP;
 
 /// <summary>

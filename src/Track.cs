@@ -4,7 +4,6 @@ using BansheeGz.BGSpline.Curve;
 using BansheeGz.BGSpline.Components;
 using Core.Events;
 using LooperServerObject;
-using LooperServerObject.Level;
 using Core.Utils;
 
 /// <summary>

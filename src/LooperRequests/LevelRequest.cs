@@ -1,4 +1,4 @@
-using EvrarioObjects;
+using KangaObjects;
 using System;
 using System.Collections;
 
@@ -6,9 +6,9 @@ namespace LooperRequests
 {
 	public static class LevelRequest
 	{
-        public static void GetLevels(EvrarioRequests.BaseOptions options, Evrario.CacheSearchCriteria cacheSearch, Evrario.CacheSearchCriteria[] helperCacheSearch, Action<Hashtable> errorCallback, Action<Evrario.ResponseObjectHandler> successCallback, Action<Evrario.ResponseObjectHandler> cacheCallback)
+        public static void GetLevels(KangaRequests.BaseOptions options, Kanga.CacheSearchCriteria cacheSearch, Kanga.CacheSearchCriteria[] helperCacheSearch, Action<Hashtable> errorCallback, Action<Kanga.ResponseObjectHandler> successCallback, Action<Kanga.ResponseObjectHandler> cacheCallback)
 		{
-			Evrario.Request request = new Evrario.Request
+			Kanga.Request request = new Kanga.Request
 			{
 				method = "GET",
 				endpoint = "harmony/levels",

@@ -1,4 +1,4 @@
-using EvrarioObjects;
+using KangaObjects;
 
 namespace LooperServerObject
 {
@@ -7,7 +7,7 @@ namespace LooperServerObject
 	/// mapped to levelResourceID.
 	/// </summary>
 	[System.Serializable]
-	public class Level : Evrario.ServerObjectDocument
+	public class Level : Kanga.ServerObjectDocument
 	{
 		public string name;
 		public string categoryID;
@@ -49,7 +49,7 @@ namespace LooperServerObject
 		#region Server Object
 
 		[System.Serializable]
-		public class Beat : Evrario.ServerObjectBase
+		public class Beat : Kanga.ServerObjectBase
 		{
 			public int spawnPointIndex;
 			public float ghostStartTimer;
@@ -63,7 +63,7 @@ namespace LooperServerObject
 		}
 
 		[System.Serializable]
-		public class Track : Evrario.ServerObjectBase
+		public class Track : Kanga.ServerObjectBase
 		{
 			public string objectType;
 			public bool isReversed;
@@ -81,7 +81,7 @@ namespace LooperServerObject
 		}
 
 		[System.Serializable]
-		public class SpawnPoint : Evrario.ServerObjectBase
+		public class SpawnPoint : Kanga.ServerObjectBase
 		{
 			public string objectType;
 			/// <summary>

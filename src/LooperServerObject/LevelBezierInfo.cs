@@ -7,7 +7,7 @@ namespace LooperServerObject
 	/// Curve geometry for a level, sent by the server under svg_data.
 	/// </summary>
 	[Serializable]
-	public class LevelBezierInfo : Evrario.ServerObjectDocument
+	public class LevelBezierInfo : Kanga.ServerObjectDocument
 	{
 		public string		name;
 		public BezierCurve[]	bezierCurves;
@@ -32,7 +32,7 @@ namespace LooperServerObject
 		#region Server Object
 
 		[Serializable]
-		public class BezierCurve : Evrario.ServerObjectBase
+		public class BezierCurve : Kanga.ServerObjectBase
 		{
 			public PathElement[] pathElements;
 
@@ -46,7 +46,7 @@ namespace LooperServerObject
 		/// One cubic Bezier segment: two end points and two control points.
 		/// </summary>
 		[Serializable]
-		public class PathElement : Evrario.ServerObjectBase
+		public class PathElement : Kanga.ServerObjectBase
 		{
 			public Coord	start;
 			public Coord	startControl;
@@ -63,7 +63,7 @@ namespace LooperServerObject
 		}
 
 		[Serializable]
-		public class Coord : Evrario.ServerObjectBase
+		public class Coord : Kanga.ServerObjectBase
 		{
 			public float	x;
 			public float	y;

@@ -1,7 +1,7 @@
 using System.Collections;
-using Evrario.Market;
-using EvrarioObjects;
-using EvrarioRequests;
+using Kanga.Market;
+using KangaObjects;
+using KangaRequests;
 using UnityEngine;
 using Core.Utils;
 using Core.Analytics;
@@ -25,25 +25,25 @@ namespace LooperServers
             options.cacheTimeOut = force ? 0 : 5000;// Never request every time you come to this screen
 			options.requestGroupId = GetRequestGroup();
 
-            Evrario.CacheSearchCriteria levelCacheSearch = new Evrario.CacheSearchCriteria();
+            Kanga.CacheSearchCriteria levelCacheSearch = new Kanga.CacheSearchCriteria();
             levelCacheSearch.type = typeof(LooperServerObject.Level);
 			// Levels are searched in the cache but are not added to the server response.
 			levelCacheSearch.includeInServerResponse = false;
 
             // The curve data and level order are pulled from the cache alongside the levels.
-            Evrario.CacheSearchCriteria[] helperCacheSearch = new Evrario.CacheSearchCriteria[2];
-            helperCacheSearch[0] = new Evrario.CacheSearchCriteria();
+            Kanga.CacheSearchCriteria[] helperCacheSearch = new Kanga.CacheSearchCriteria[2];
+            helperCacheSearch[0] = new Kanga.CacheSearchCriteria();
             helperCacheSearch[0].type = typeof(LooperServerObject.LevelBezierInfo);
 
-            helperCacheSearch[1] = new Evrario.CacheSearchCriteria();
-            helperCacheSearch[1].type = typeof(EvrarioObjects.LevelOrder);
+            helperCacheSearch[1] = new Kanga.CacheSearchCriteria();
+            helperCacheSearch[1].type = typeof(KangaObjects.LevelOrder);
             
             LooperRequests.LevelRequest.GetLevels(options, levelCacheSearch, helperCacheSearch, GetLevelsFailedCallback, GetLevelsSuccessCallback, CacheCallBack);
         }
 
         #region Callbacks
 
-        public void GetLevelsSuccessCallback(Evrario.ResponseObjectHandler objHandler)
+        public void GetLevelsSuccessCallback(Kanga.ResponseObjectHandler objHandler)
         {
             m_delegate.GetLevelsSuccess(objHandler);
         }
@@ -59,15 +59,15 @@ namespace LooperServers
         /// <summary>
         /// Can run before the success callback, delivering cached levels first.
         /// </summary>
-        public void CacheCallBack(Evrario.ResponseObjectHandler objHandler)
+        public void CacheCallBack(Kanga.ResponseObjectHandler objHandler)
         {
             m_delegate.GetLevelsCache(objHandler);
         }
 
         public interface IDelegate
         {
-            void GetLevelsSuccess(Evrario.ResponseObjectHandler objHandler);
-            void GetLevelsCache(Evrario.ResponseObjectHandler objHandler);
+            void GetLevelsSuccess(Kanga.ResponseObjectHandler objHandler);
+            void GetLevelsCache(Kanga.ResponseObjectHandler objHandler);
             void GetLevelsFail(Hashtable error);
         }
 

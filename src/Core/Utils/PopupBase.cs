@@ -35,6 +35,26 @@ namespace Core.Utils
 		}
 
         /// <summary>
+        /// Opens the popup prefab at prefabPath on top of the screens and counts it as active.
+        /// </summary>
+        public static T ShowPopup<T>(string prefabPath, Action<int> callback = null) where T : PopupBase
+        {
+            Debug.Log("[Popup] " + prefabPath);
+            GameObject prefab = Resources.Load<GameObject>(prefabPath);
+            T popup = Instantiate(prefab, MonoSingleton<UI.ScreenManager>.Instance.transform).GetComponent<T>();
+            popup.m_callback = callback;
+            s_popupPending = false;
+            s_popupsActive++;
+            GeneralEvents.SystemBackPressed += popup.OnBackPressed;
+            UI.UIAnimator animator = popup.GetComponent<UI.UIAnimator>();
+            if (animator != null)
+            {
+                animator.PlayAnimation(ANIM_INTRO);
+            }
+            return popup;
+        }
+
+        /// <summary>
         /// Decrements the shared count exactly once per call, so calling Close twice would throw
         /// the count off.
         /// </summary>

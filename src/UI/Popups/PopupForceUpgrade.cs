@@ -1,7 +1,6 @@
 using Core.Analytics;
 using Core.Utils;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 namespace UI.Popups

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Cells;
 using Core.Utils;
 using Core.Audio;
 using Core.Ads;
-using Evrario.Market;
-using EvrarioObjects;
+using Kanga.Market;
+using KangaObjects;
 using Core.Analytics;
 
 namespace UI.Popups
