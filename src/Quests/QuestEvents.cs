@@ -1,0 +1,20 @@
+namespace Quests
+{
+    /// <summary>
+    /// Events of the quest system.
+    /// </summary>
+    public class QuestEvents
+    {
+        public delegate void QuestEvent();
+
+        public static event QuestEvent QuestSystemActivated;
+
+        public static void SendQuestSystemActivatedEvent()
+        {
+            if (QuestSystemActivated != null)
+            {
+                QuestSystemActivated();
+            }
+        }
+    }
+}
