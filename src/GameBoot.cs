@@ -14,6 +14,7 @@ public class GameBoot : MonoBehaviour
 
         // The settings manager must exist before the server, which fills the settings in its Init.
         _ = LooperSaveManager.Instance;
+        _ = Core.UseStatsManager.Instance;
         _ = LooperGameSettingsManager.Instance;
         _ = LooperServer.Instance;
         _ = LooperSubscriptionManager.Instance;

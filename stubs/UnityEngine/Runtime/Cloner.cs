@@ -29,7 +29,7 @@ namespace UnityEngine
             }
 
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject root = CreateShell(sourceObject, map, true);
+            GameObject root = CreateShell(sourceObject, map, null);
             root.m_name = sourceObject.m_name + "(Clone)";
             foreach (KeyValuePair<object, object> pair in map)
             {
@@ -73,12 +73,17 @@ namespace UnityEngine
         }
 
         // Makes the clone's objects and components (the root inactive, so nothing is woken yet).
-        private static GameObject CreateShell(GameObject source, Dictionary<object, object> map, bool isRoot)
+        private static GameObject CreateShell(GameObject source, Dictionary<object, object> map, Transform parent)
         {
             Transform transform = (Transform)Activator.CreateInstance(source.m_transform.GetType(), true);
             transform.CopyFrom(source.m_transform);
             GameObject clone = new GameObject(source.m_name, transform, Engine.IsCreatingAssets);
-            clone.m_activeSelf = !isRoot && source.m_activeSelf;
+            clone.m_activeSelf = parent != null && source.m_activeSelf;
+            if (parent != null)
+            {
+                transform.m_parent = parent;
+                parent.m_children.Add(transform);
+            }
             clone.tag = source.tag;
             clone.layer = source.layer;
             map[source] = clone;
@@ -104,9 +109,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                GameObject childClone = CreateShell(child.m_gameObject, map, false);
-                childClone.m_transform.m_parent = transform;
-                transform.m_children.Add(childClone.m_transform);
+                CreateShell(child.m_gameObject, map, transform);
             }
             return clone;
         }
