@@ -1,6 +1,6 @@
 using System;
 using Core.Utils;
-using UnityEngine;
+using Kanga.Save;
 
 namespace Kanga
 {
@@ -9,16 +9,13 @@ namespace Kanga
     /// </summary>
     public class PlayerHandler : MonoSingleton<PlayerHandler>
     {
-        private const string PLAYER_ID_KEY = "kanga_player_id";
-
         public string GetPlayerID()
         {
-            if (!PlayerPrefs.HasKey(PLAYER_ID_KEY))
+            if (SaveDataManager.GetString(BucketKanga.PLAYER_ID, null, null) == null)
             {
-                PlayerPrefs.SetString(PLAYER_ID_KEY, Guid.NewGuid().ToString("N"));
-                PlayerPrefs.Save();
+                SaveDataManager.SetString(BucketKanga.PLAYER_ID, null, Guid.NewGuid().ToString("N"));
             }
-            return PlayerPrefs.GetString(PLAYER_ID_KEY);
+            return SaveDataManager.GetString(BucketKanga.PLAYER_ID, null, null);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text.Json;
 using Core.GDPR;
 using Core.Utils;
+using Kanga.Save;
 using KangaObjects;
 using Services;
 using UI.Popups;
@@ -32,7 +33,6 @@ namespace Kanga
 
         public const string GAME_SETTINGS_ENDPOINT = "game/settings";
         private const string DEFAULT_GAME_ID = "kanga";
-        private const string CACHE_PREFS_KEY = "kanga_cache.";
         private const string GDPR_AGREED_KEY = "agreed_";
 
         protected AuthData AuthDetails;
@@ -73,7 +73,7 @@ namespace Kanga
 
             // A version the player has agreed to or declined is not asked again.
             GDPRData gdpr = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().gdpr;
-            if (gdpr != null && !string.IsNullOrEmpty(gdpr.version) && !PlayerPrefs.HasKey(GDPR_AGREED_KEY + "." + gdpr.version))
+            if (gdpr != null && !string.IsNullOrEmpty(gdpr.version) && SaveDataManager.GetInt(GDPR_AGREED_KEY, gdpr.version, -1) < 0)
             {
                 PopupBase.ShowPopup<PopUpGDPR>(PopUpGDPR.PREFAB_NAME).Configure(gdpr);
             }
@@ -251,9 +251,9 @@ namespace Kanga
         private CacheEntry GetCacheEntry(string cacheKey, bool fromDisk)
         {
             CacheEntry entry;
-            if (!m_cache.TryGetValue(cacheKey, out entry) && fromDisk && PlayerPrefs.HasKey(CACHE_PREFS_KEY + cacheKey))
+            if (!m_cache.TryGetValue(cacheKey, out entry) && fromDisk && SaveDataManager.GetString(BucketKanga.SERVER_CACHE, cacheKey, null) != null)
             {
-                using (JsonDocument saved = JsonDocument.Parse(PlayerPrefs.GetString(CACHE_PREFS_KEY + cacheKey)))
+                using (JsonDocument saved = JsonDocument.Parse(SaveDataManager.GetString(BucketKanga.SERVER_CACHE, cacheKey, null)))
                 {
                     entry = new CacheEntry();
                     entry.time = saved.RootElement.GetProperty("time").GetInt64();
@@ -277,8 +277,7 @@ namespace Kanga
 
             if (toDisk)
             {
-                PlayerPrefs.SetString(CACHE_PREFS_KEY + cacheKey, "{\"time\":" + entry.time + ",\"documents\":[" + string.Join(",", documents) + "]}");
-                PlayerPrefs.Save();
+                SaveDataManager.SetString(BucketKanga.SERVER_CACHE, cacheKey, "{\"time\":" + entry.time + ",\"documents\":[" + string.Join(",", documents) + "]}");
             }
         }
 

@@ -123,6 +123,22 @@ namespace Core.Utils
             }
         }
 
+        public static string GetString(string key, string subKey, string def)
+        {
+            string entry = Entry(key, subKey);
+            return entry == null ? def : PlayerPrefs.GetString(entry, def);
+        }
+
+        public static void SetString(string key, string subKey, string value)
+        {
+            string entry = Entry(key, subKey);
+            if (entry != null)
+            {
+                PlayerPrefs.SetString(entry, value);
+                PlayerPrefs.Save();
+            }
+        }
+
         /// <summary>
         /// The PlayerPrefs name of a registered key, or null (logged) when no bucket registered it.
         /// </summary>
