@@ -32,6 +32,8 @@ namespace UnityEngine
 
         public static void Step(float deltaTime)
         {
+            // What the host did between frames belongs to the frame before: its Destroys are done first.
+            ProcessDestroys();
             Time.BeginFrame(deltaTime);
             Input.BeginFrame();
             s_inFrame = true;
