@@ -27,6 +27,8 @@ namespace Game.Tests
             (typeof(UI.Popups.CrossPromotionInterstitialPopup), "s_triedThisSession", false),
             (typeof(S3Manager), "s_waitTime", 2f),
             (typeof(DebuggingGUI), "m_isInvincible", false),
+            (typeof(GameSettingsUtils), "m_timeSinceLastInterstitial", 0L),
+            (typeof(GameSettingsUtils), "m_timeSinceLastRewardAd", 0L),
         };
 
         /// <summary>Starts the program on a fresh save, or on the save of the last start.</summary>

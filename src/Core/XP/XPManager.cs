@@ -117,7 +117,9 @@ namespace Core.XP
 
         private List<InventoryItem> GetLockedItems(string[] rarityCodes)
         {
-            return GetXPItems().FindAll(item => !IsItemUnlocked(item) && (rarityCodes == null || Array.IndexOf(rarityCodes, item.rarity) >= 0));
+            // Prizes of the given rarities may be items XP never unlocks.
+            List<InventoryItem> items = rarityCodes == null ? GetXPItems() : MonoSingleton<InventoryItemManager>.Instance.GetAllInventoryItems();
+            return items.FindAll(item => !IsItemUnlocked(item) && (rarityCodes == null || Array.IndexOf(rarityCodes, item.rarity) >= 0));
         }
 
         /// <summary>
