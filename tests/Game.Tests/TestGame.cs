@@ -27,6 +27,7 @@ namespace Game.Tests
             (typeof(UI.Popups.CrossPromotionInterstitialPopup), "s_triedThisSession", false),
             (typeof(S3Manager), "s_waitTime", 2f),
             (typeof(DebuggingGUI), "m_isInvincible", false),
+            (typeof(Core.Events.GeneralEvents), "SystemBackPressed", null),
         };
 
         /// <summary>Starts the program on a fresh save, or on the save of the last start.</summary>
