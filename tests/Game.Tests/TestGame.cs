@@ -29,6 +29,7 @@ namespace Game.Tests
             (typeof(DebuggingGUI), "m_isInvincible", false),
             (typeof(GameSettingsUtils), "m_timeSinceLastInterstitial", 0L),
             (typeof(GameSettingsUtils), "m_timeSinceLastRewardAd", 0L),
+            (typeof(Core.Events.GeneralEvents), "SystemBackPressed", null),
         };
 
         /// <summary>Starts the program on a fresh save, or on the save of the last start.</summary>
