@@ -27,9 +27,7 @@ namespace Player
 
             GameObject cameraObject = new GameObject("Main Camera");
             cameraObject.tag = "MainCamera";
-            Camera camera = cameraObject.AddComponent<Camera>();
-            camera.orthographic = true;
-            camera.orthographicSize = 5f;
+            cameraObject.AddComponent<Camera>();
             cameraObject.transform.position = new Vector3(0f, 0f, -10f);
 
             GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
@@ -145,7 +143,6 @@ namespace Player
                     break;
                 }
             }
-            Type type = target == null ? types[0] : target.GetType();
             if (target == null)
             {
                 Console.Out.WriteLine("error: no active " + typeName + (text == null ? "" : " showing '" + text + "'"));
@@ -153,14 +150,14 @@ namespace Player
             }
 
             int arity = value == null ? 0 : 1;
-            MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == arity);
             if (method == null)
             {
                 Console.Out.WriteLine("error: no public method " + typeName + "." + methodName + " with " + arity + " argument(s)");
                 return;
             }
-            object[] args = arity == 0 ? null : new[] { Convert(value, method.GetParameters()[0].ParameterType) };
+            object[] args = arity == 0 ? null : new[] { Convert.ChangeType(value, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
             try
             {
                 method.Invoke(target, args);
@@ -169,15 +166,6 @@ namespace Player
             {
                 Console.Out.WriteLine("error: " + e.InnerException);
             }
-        }
-
-        private static object Convert(string value, Type type)
-        {
-            if (type.IsEnum)
-            {
-                return Enum.Parse(type, value);
-            }
-            return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         private static void Show(GameObject go, int depth)
@@ -232,12 +220,6 @@ namespace Player
             {
                 m_first.Write(value);
                 m_second.Write(value);
-            }
-
-            public override void WriteLine(string value)
-            {
-                m_first.WriteLine(value);
-                m_second.WriteLine(value);
             }
         }
     }

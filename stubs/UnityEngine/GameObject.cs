@@ -12,13 +12,8 @@ namespace UnityEngine
         internal Transform m_transform;
         internal bool m_activeSelf = true;
         internal bool m_isAsset;
-        private string m_tag = "Untagged";
 
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
+        public string tag = "Untagged";
 
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
@@ -34,18 +29,11 @@ namespace UnityEngine
             Engine.Register(this);
             foreach (Type t in components)
             {
-                AddComponent(t);
+                if (t != typeof(RectTransform))
+                {
+                    AddComponent(t);
+                }
             }
-        }
-
-        internal GameObject(string name, Transform transform, bool asset)
-        {
-            m_name = name;
-            m_isAsset = asset;
-            m_transform = transform;
-            m_transform.m_gameObject = this;
-            m_components.Add(m_transform);
-            Engine.Register(this);
         }
 
         public Transform transform
@@ -56,17 +44,6 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this; }
-        }
-
-        public string tag
-        {
-            get { return m_tag; }
-            set { m_tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_tag == tag;
         }
 
         public bool activeSelf
@@ -114,7 +91,7 @@ namespace UnityEngine
         {
             foreach (Component c in m_components)
             {
-                if (c is T t && !c.m_destroyed)
+                if (c is T t)
                 {
                     return t;
                 }
@@ -126,7 +103,7 @@ namespace UnityEngine
         {
             foreach (Component c in m_components)
             {
-                if (type.IsInstanceOfType(c) && !c.m_destroyed)
+                if (type.IsInstanceOfType(c))
                 {
                     return c;
                 }
@@ -139,7 +116,7 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (Component c in m_components)
             {
-                if (c is T t && !c.m_destroyed)
+                if (c is T t)
                 {
                     found.Add(t);
                 }
@@ -147,49 +124,37 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        // Active objects only, this one and its children depth first.
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            CollectInChildren(this, includeInactive, found);
+            CollectInChildren(this, found);
             return found.ToArray();
         }
 
-        private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
+        private static void CollectInChildren<T>(GameObject go, List<T> found)
         {
-            if (!includeInactive && !go.m_activeSelf)
+            if (!go.m_activeSelf)
             {
                 return;
             }
             foreach (Component c in go.m_components)
             {
-                if (c is T t && !c.m_destroyed)
+                if (c is T t)
                 {
                     found.Add(t);
                 }
             }
             foreach (Transform child in go.m_transform.m_children.ToArray())
             {
-                CollectInChildren(child.m_gameObject, includeInactive, found);
+                CollectInChildren(child.m_gameObject, found);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                T found = t.m_gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
         }
 
         #endregion
@@ -206,30 +171,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjects)
-            {
-                if (go.m_tag == tag && go.activeInHierarchy)
-                {
-                    found.Add(go);
-                }
-            }
-            return found.ToArray();
         }
 
         #endregion
@@ -249,25 +190,9 @@ namespace UnityEngine
             get { return m_gameObject.m_transform; }
         }
 
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_gameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -275,19 +200,14 @@ namespace UnityEngine
             return m_gameObject.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            return m_gameObject.GetComponentInChildren<T>(includeInactive);
+            return m_gameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
-            return m_gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return m_gameObject.GetComponentInParent<T>();
+            return m_gameObject.GetComponentsInChildren<T>();
         }
     }
 
@@ -325,27 +245,9 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutine.StopRoutine(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutine.StopAll(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -15,10 +15,10 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c && (object)c.m_gameObject != null ? c.m_gameObject.m_name : m_name; }
+            get { return this is Component c ? c.m_gameObject.m_name : m_name; }
             set
             {
-                if (this is Component c && (object)c.m_gameObject != null)
+                if (this is Component c)
                 {
                     c.m_gameObject.m_name = value;
                 }
@@ -32,20 +32,6 @@ namespace UnityEngine
         public int GetInstanceID()
         {
             return m_instanceId;
-        }
-
-        // A copy of an asset (material, sprite, texture, ...) made by Instantiate.
-        internal virtual Object CloneAsset()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.m_instanceId = ++s_nextInstanceId;
-            copy.m_destroyed = false;
-            return copy;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
         }
 
         public override bool Equals(object other)
@@ -81,49 +67,25 @@ namespace UnityEngine
 
         #region Instantiate / Destroy
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, false);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, false);
+            return (T)Cloner.Instantiate(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, false, true);
+            return (T)Cloner.Instantiate(original, parent);
         }
 
+        // The callers keep the local position, rotation and scale (worldPositionStays false).
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, true);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, false, false, position, rotation);
+            return (T)Cloner.Instantiate(original, parent);
         }
 
         public static void Destroy(Object obj)
         {
-            Engine.QueueDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.QueueDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            // One scene only: nothing is unloaded.
+            Engine.QueueDestroy(obj);
         }
 
         #endregion
@@ -135,15 +97,6 @@ namespace UnityEngine
             foreach (Object o in Engine.FindLive(typeof(T)))
             {
                 return (T)o;
-            }
-            return null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in Engine.FindLive(type))
-            {
-                return o;
             }
             return null;
         }
@@ -165,16 +118,7 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
-            Messages.Send(so, "Awake");
-            Messages.Send(so, "OnEnable");
-            return so;
+            return (T)Activator.CreateInstance(typeof(T), true);
         }
     }
 
@@ -193,87 +137,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public readonly float height;
-
-        public SpaceAttribute(float height = 8f)
-        {
-            this.height = height;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute
-    {
-        public readonly int minLines;
-        public readonly int maxLines;
-
-        public TextAreaAttribute(int minLines = 3, int maxLines = 3)
-        {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2 = null, Type requiredComponent3 = null)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
     {
     }
 

@@ -22,7 +22,7 @@ namespace BansheeGz.BGSpline.Components
         public float GetDistance()
         {
             Build();
-            return m_distances.Count > 0 ? m_distances[m_distances.Count - 1] : 0f;
+            return m_distances[m_distances.Count - 1];
         }
 
         public Vector3 CalcPositionByDistance(float distance)
@@ -35,10 +35,6 @@ namespace BansheeGz.BGSpline.Components
         {
             Build();
             distance = 0f;
-            if (m_samples.Count < 2)
-            {
-                return m_samples.Count > 0 ? m_samples[0] : transform.position;
-            }
 
             // Nearest point on the sampled polyline, then the curve position at that distance.
             float best = float.MaxValue;
@@ -62,7 +58,7 @@ namespace BansheeGz.BGSpline.Components
         private float ParameterAtDistance(float distance)
         {
             int last = m_distances.Count - 1;
-            if (last <= 0 || distance <= 0f)
+            if (distance <= 0f)
             {
                 return 0f;
             }
@@ -84,11 +80,6 @@ namespace BansheeGz.BGSpline.Components
         private Vector3 Evaluate(float parameter)
         {
             int segments = m_controls.Count / 4;
-            if (segments == 0)
-            {
-                return m_samples.Count > 0 ? m_samples[0] : transform.position;
-            }
-
             int segment = Mathf.Min(Mathf.FloorToInt(parameter), segments - 1);
             float t = parameter - segment;
             float u = 1f - t;
@@ -96,10 +87,8 @@ namespace BansheeGz.BGSpline.Components
             return m_controls[c] * (u * u * u) + m_controls[c + 1] * (3f * u * u * t) + m_controls[c + 2] * (3f * u * t * t) + m_controls[c + 3] * (t * t * t);
         }
 
-        /// <summary>
-        /// Rebuilds the control points and the distance table when the curve's points or Closed
-        /// have changed, or its transform has moved, turned or scaled.
-        /// </summary>
+        // Rebuilds the control points and the distance table when the curve's points or Closed have
+        // changed, or its transform has moved, turned or scaled.
         private void Build()
         {
             if (m_curve == null)
@@ -121,12 +110,7 @@ namespace BansheeGz.BGSpline.Components
             m_distances.Clear();
 
             BGCurvePoint[] points = m_curve.Points;
-            if (points.Length == 1)
-            {
-                m_samples.Add(tf.TransformPoint(points[0].PositionLocal));
-                m_distances.Add(0f);
-            }
-            int segments = points.Length < 2 ? 0 : (m_curve.Closed ? points.Length : points.Length - 1);
+            int segments = m_curve.Closed ? points.Length : points.Length - 1;
             for (int i = 0; i < segments; i++)
             {
                 BGCurvePoint from = points[i];
@@ -138,7 +122,7 @@ namespace BansheeGz.BGSpline.Components
             }
 
             int sampleCount = segments * SAMPLES_PER_SEGMENT;
-            for (int k = 0; segments > 0 && k <= sampleCount; k++)
+            for (int k = 0; k <= sampleCount; k++)
             {
                 Vector3 sample = Evaluate(k / (float)SAMPLES_PER_SEGMENT);
                 m_distances.Add(k == 0 ? 0f : m_distances[k - 1] + Vector3.Distance(m_samples[k - 1], sample));

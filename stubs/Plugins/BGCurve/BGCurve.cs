@@ -43,56 +43,26 @@ namespace BansheeGz.BGSpline.Curve
         }
     }
 
-    /// <summary>
-    /// A curve point: its position in the curve's local space and its two handles, relative to the
-    /// position. Given world coordinates, the position and the handles' world positions are
-    /// converted through the curve's transform as it is when the point is made.
-    /// </summary>
+    // A curve point: its position in the curve's local space and its two handles, relative to the
+    // position. The callers give world coordinates: they are converted through the curve's transform
+    // as it is when the point is made.
     public class BGCurvePoint
     {
         public enum ControlTypeEnum
         {
-            Absent,
-            BezierSymmetrical,
             BezierIndependant
         }
 
-        public BGCurve Curve { get; private set; }
-        public ControlTypeEnum ControlType { get; private set; }
         public Vector3 PositionLocal { get; private set; }
         public Vector3 ControlFirstLocal { get; private set; }
         public Vector3 ControlSecondLocal { get; private set; }
 
         public BGCurvePoint(BGCurve curve, Vector3 position, ControlTypeEnum controlType, Vector3 controlFirst, Vector3 controlSecond, bool useWorldCoordinates)
         {
-            Curve = curve;
-            ControlType = controlType;
-
-            if (useWorldCoordinates)
-            {
-                Transform tf = curve.transform;
-                PositionLocal = tf.InverseTransformPoint(position);
-                controlFirst = tf.InverseTransformPoint(controlFirst) - PositionLocal;
-                controlSecond = tf.InverseTransformPoint(controlSecond) - PositionLocal;
-            }
-            else
-            {
-                PositionLocal = position;
-            }
-
-            switch (controlType)
-            {
-                case ControlTypeEnum.Absent:
-                    controlFirst = Vector3.zero;
-                    controlSecond = Vector3.zero;
-                    break;
-                case ControlTypeEnum.BezierSymmetrical:
-                    controlSecond = Vector3.zero - controlFirst;
-                    break;
-            }
-
-            ControlFirstLocal = controlFirst;
-            ControlSecondLocal = controlSecond;
+            Transform tf = curve.transform;
+            PositionLocal = tf.InverseTransformPoint(position);
+            ControlFirstLocal = tf.InverseTransformPoint(controlFirst) - PositionLocal;
+            ControlSecondLocal = tf.InverseTransformPoint(controlSecond) - PositionLocal;
         }
     }
 }

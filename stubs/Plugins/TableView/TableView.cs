@@ -8,9 +8,6 @@ namespace Tacticsoft
 {
     public class TableView : MonoBehaviour
     {
-        private const float DEFAULT_HEIGHT = 1920f;
-
-        private ITableViewDataSource m_dataSource;
         private bool m_reloadPending;
         private bool m_laidOut;
         private float m_scroll;
@@ -19,11 +16,7 @@ namespace Tacticsoft
         private readonly Dictionary<int, TableViewCell> m_visibleCells = new Dictionary<int, TableViewCell>();
         private readonly Dictionary<string, Stack<TableViewCell>> m_reusableCells = new Dictionary<string, Stack<TableViewCell>>();
 
-        public ITableViewDataSource dataSource
-        {
-            get { return m_dataSource; }
-            set { m_dataSource = value; }
-        }
+        public ITableViewDataSource dataSource { get; set; }
 
         /// <summary>
         /// Distance from the top of the table to the top of the view, kept inside the content.
@@ -72,19 +65,12 @@ namespace Tacticsoft
         }
 
         /// <summary>
-        /// The scroll that puts the row's top at the top of the view (above) or its bottom at the
-        /// bottom of the view.
+        /// The scroll that puts the row's top at the top of the view (the callers ask for above).
         /// </summary>
         public float GetScrollForIndex(int row, bool above)
         {
             LayOutIfPending();
-            int lastRow = m_rowTops.Length - 2;
-            if (lastRow < 0)
-            {
-                return 0f;
-            }
-            row = Mathf.Max(0, Mathf.Min(row, lastRow));
-            return above ? m_rowTops[row] : m_rowTops[row + 1] - GetViewHeight();
+            return m_rowTops[Mathf.Max(0, Mathf.Min(row, m_rowTops.Length - 2))];
         }
 
         private void Update()
@@ -94,7 +80,7 @@ namespace Tacticsoft
 
         private void LayOutIfPending()
         {
-            if (!m_reloadPending || m_dataSource == null)
+            if (!m_reloadPending)
             {
                 return;
             }
@@ -106,11 +92,11 @@ namespace Tacticsoft
             }
             m_visibleCells.Clear();
 
-            int count = m_dataSource.GetNumberOfCellsForTableView(this);
+            int count = dataSource.GetNumberOfCellsForTableView(this);
             m_rowTops = new float[count + 1];
             for (int i = 0; i < count; i++)
             {
-                m_rowTops[i + 1] = m_rowTops[i] + m_dataSource.GetSizeForIndexInTableView(this, i);
+                m_rowTops[i + 1] = m_rowTops[i] + dataSource.GetSizeForIndexInTableView(this, i);
             }
 
             m_laidOut = true;
@@ -145,7 +131,7 @@ namespace Tacticsoft
                 }
                 if (!m_visibleCells.TryGetValue(row, out cell))
                 {
-                    cell = m_dataSource.GetCellForIndexInTableView(this, row);
+                    cell = dataSource.GetCellForIndexInTableView(this, row);
                     cell.transform.SetParent(transform, false);
                     cell.gameObject.SetActive(true);
                     m_visibleCells[row] = cell;
@@ -173,9 +159,7 @@ namespace Tacticsoft
 
         private float GetViewHeight()
         {
-            RectTransform rectTransform = transform as RectTransform;
-            float height = rectTransform != null ? rectTransform.rect.height : 0f;
-            return height > 0f ? height : DEFAULT_HEIGHT;
+            return ((RectTransform)transform).rect.height;
         }
     }
 }

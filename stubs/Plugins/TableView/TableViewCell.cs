@@ -9,7 +9,7 @@ namespace Tacticsoft
         /// Cells with the same identifier are interchangeable; the type name is the same for a
         /// prefab and its clones.
         /// </summary>
-        public virtual string reuseIdentifier
+        public string reuseIdentifier
         {
             get { return GetType().Name; }
         }

@@ -16,18 +16,9 @@ namespace UnityEngine
 
         private static readonly Assembly s_engine = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, bool hasParent, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Instantiate(Object original, Transform parent)
         {
-            if ((object)original == null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject sourceObject = original as GameObject ?? (original as Component)?.m_gameObject;
-            if (sourceObject == null)
-            {
-                return CloneAsset(original);
-            }
-
+            GameObject sourceObject = original as GameObject ?? ((Component)original).m_gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CreateShell(sourceObject, map, null);
             root.m_name = sourceObject.m_name + "(Clone)";
@@ -43,30 +34,11 @@ namespace UnityEngine
                 }
             }
 
-            Transform t = root.m_transform;
-            Transform sourceTransform = sourceObject.m_transform;
-            if (hasParent && parent != null)
+            if (parent != null)
             {
-                t.m_parent = parent;
-                parent.m_children.Add(t);
+                root.m_transform.m_parent = parent;
+                parent.m_children.Add(root.m_transform);
             }
-            if ((hasParent && worldPositionStays) || (!hasParent && sourceTransform.m_parent != null))
-            {
-                t.position = sourceTransform.position;
-                t.rotation = sourceTransform.rotation;
-                Vector3 scale = sourceTransform.lossyScale;
-                Vector3 parentScale = t.m_parent == null ? Vector3.one : t.m_parent.lossyScale;
-                t.m_localScale = new Vector3(Divide(scale.x, parentScale.x), Divide(scale.y, parentScale.y), Divide(scale.z, parentScale.z));
-            }
-            if (position.HasValue)
-            {
-                t.position = position.Value;
-            }
-            if (rotation.HasValue)
-            {
-                t.rotation = rotation.Value;
-            }
-
             root.m_activeSelf = sourceObject.m_activeSelf;
             Engine.OnHierarchyActiveChanged(root, false);
             return (Object)map[original];
@@ -75,9 +47,9 @@ namespace UnityEngine
         // Makes the clone's objects and components (the root inactive, so nothing is woken yet).
         private static GameObject CreateShell(GameObject source, Dictionary<object, object> map, Transform parent)
         {
-            Transform transform = (Transform)Activator.CreateInstance(source.m_transform.GetType(), true);
+            GameObject clone = new GameObject(source.m_name, source.m_transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            Transform transform = clone.m_transform;
             transform.CopyFrom(source.m_transform);
-            GameObject clone = new GameObject(source.m_name, transform, Engine.IsCreatingAssets);
             clone.m_activeSelf = parent != null && source.m_activeSelf;
             if (parent != null)
             {
@@ -85,12 +57,11 @@ namespace UnityEngine
                 parent.m_children.Add(transform);
             }
             clone.tag = source.tag;
-            clone.layer = source.layer;
             map[source] = clone;
             map[source.m_transform] = transform;
             foreach (Component c in source.m_components)
             {
-                if (c is Transform || c.m_destroyed)
+                if (c is Transform)
                 {
                     continue;
                 }
@@ -105,36 +76,15 @@ namespace UnityEngine
             }
             foreach (Transform child in source.m_transform.m_children)
             {
-                if (child.m_gameObject.m_destroyed)
-                {
-                    continue;
-                }
                 CreateShell(child.m_gameObject, map, transform);
             }
             return clone;
         }
 
-        private static Object CloneAsset(Object original)
-        {
-            Object copy;
-            if (original is ScriptableObject)
-            {
-                copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, original.GetType(), new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-                copy.m_name = original.m_name + "(Clone)";
-                Messages.Send(copy, "Awake");
-                Messages.Send(copy, "OnEnable");
-                return copy;
-            }
-            copy = original.CloneAsset();
-            copy.m_name = original.m_name + "(Clone)";
-            return copy;
-        }
-
         private static void CopyFields(object source, object target, Type type, Dictionary<object, object> map)
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
-                && t != typeof(ScriptableObject) && t != typeof(Object) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+                && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
                 bool engine = t.Assembly == s_engine;
                 foreach (FieldInfo field in t.GetFields(FIELDS))
@@ -211,11 +161,6 @@ namespace UnityEngine
                 : Activator.CreateInstance(type, true);
             CopyFields(value, clone, type, map);
             return clone;
-        }
-
-        private static float Divide(float a, float b)
-        {
-            return b == 0f ? 0f : a / b;
         }
     }
 }

@@ -5,11 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_seconds;
 
@@ -19,75 +15,25 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly double m_until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            m_until = Time.s_realtime + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.s_realtime < m_until - 1E-6; }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_predicate(); }
-        }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    // Anything else yielded (null, a WWW) waits for the next frame; a yielded IEnumerator runs nested.
+    public sealed class Coroutine
     {
         private static readonly List<Coroutine> s_running = new List<Coroutine>();
 
         private readonly MonoBehaviour m_owner;
-        private readonly IEnumerator m_routine;
         private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         private object m_wait;
         private int m_resumeFrame;
         private double m_resumeTime;
-        internal bool m_done;
+        private bool m_done;
 
         private Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_routine = routine;
             m_stack.Push(routine);
         }
 
@@ -105,7 +51,7 @@ namespace UnityEngine
             return c;
         }
 
-        internal void Stop()
+        private void Stop()
         {
             m_done = true;
             s_running.Remove(this);
@@ -122,23 +68,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_running.ToArray())
-            {
-                if (c.m_owner == (object)owner && c.m_routine == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         internal static void Clear()
         {
-            foreach (Coroutine c in s_running)
-            {
-                c.m_done = true;
-            }
             s_running.Clear();
         }
 
@@ -159,27 +90,11 @@ namespace UnityEngine
             {
                 return endOfFrame && Time.frameCount >= m_resumeFrame;
             }
-            if (endOfFrame)
+            if (endOfFrame || Time.frameCount < m_resumeFrame)
             {
                 return false;
             }
-            if (m_wait is Coroutine waited)
-            {
-                return waited.m_done;
-            }
-            if (Time.frameCount < m_resumeFrame)
-            {
-                return false;
-            }
-            if (m_wait is WaitForSeconds)
-            {
-                return Time.s_time >= m_resumeTime - 1E-6;
-            }
-            if (m_wait is CustomYieldInstruction custom)
-            {
-                return !custom.keepWaiting;
-            }
-            return true;
+            return !(m_wait is WaitForSeconds) || Time.s_time >= m_resumeTime - 1E-6;
         }
 
         private void Advance()
@@ -208,25 +123,14 @@ namespace UnityEngine
                     if (m_stack.Count == 0)
                     {
                         Stop();
-                        foreach (Coroutine waiting in s_running.ToArray())
-                        {
-                            if (waiting.m_wait == this && !waiting.m_done)
-                            {
-                                waiting.Advance();
-                            }
-                        }
                         return;
                     }
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+                if (current is IEnumerator nested)
                 {
                     m_stack.Push(nested);
-                    continue;
-                }
-                if (current is Coroutine waited && waited.m_done)
-                {
                     continue;
                 }
                 m_wait = current;

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         private static readonly List<GameObject> s_sceneObjects = new List<GameObject>();
         private static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-        private static readonly List<KeyValuePair<Object, double>> s_pendingDestroy = new List<KeyValuePair<Object, double>>();
+        private static readonly List<Object> s_pendingDestroy = new List<Object>();
         private static int s_assetDepth;
 
         internal static bool s_inFrame;
@@ -41,27 +41,17 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour mb in s_behaviours.ToArray())
                 {
-                    if (!mb.m_started && mb.m_awoken && !mb.m_destroyed && mb.isActiveAndEnabled)
+                    if (!mb.m_started && mb.m_awoken && mb.isActiveAndEnabled)
                     {
                         mb.m_started = true;
-                        if (Messages.Send(mb, "Start") is System.Collections.IEnumerator routine)
-                        {
-                            mb.StartCoroutine(routine);
-                        }
+                        Messages.Send(mb, "Start");
                     }
                 }
                 foreach (MonoBehaviour mb in s_behaviours.ToArray())
                 {
-                    if (mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
+                    if (mb.m_started && mb.isActiveAndEnabled)
                     {
                         Messages.Send(mb, "Update");
-                    }
-                }
-                foreach (MonoBehaviour mb in s_behaviours.ToArray())
-                {
-                    if (mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
-                    {
-                        Messages.Send(mb, "LateUpdate");
                     }
                 }
                 Physics2D.Simulate();
@@ -109,7 +99,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in s_behaviours.ToArray())
             {
-                if (!mb.m_destroyed && mb.isActiveAndEnabled)
+                if (mb.isActiveAndEnabled)
                 {
                     Messages.Send(mb, "OnApplicationPause", paused);
                 }
@@ -123,15 +113,9 @@ namespace UnityEngine
 
         private sealed class AssetScope : IDisposable
         {
-            private bool m_disposed;
-
             public void Dispose()
             {
-                if (!m_disposed)
-                {
-                    m_disposed = true;
-                    s_assetDepth--;
-                }
+                s_assetDepth--;
             }
         }
 
@@ -147,21 +131,18 @@ namespace UnityEngine
             }
         }
 
+        // The components of that type on active scene objects.
         internal static IEnumerable<Object> FindLive(Type type)
         {
             foreach (GameObject go in s_sceneObjects.ToArray())
             {
-                if (go.m_destroyed || !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
-                if (type.IsInstanceOfType(go))
-                {
-                    yield return go;
-                }
                 foreach (Component c in go.m_components.ToArray())
                 {
-                    if (!c.m_destroyed && type.IsInstanceOfType(c))
+                    if (type.IsInstanceOfType(c))
                     {
                         yield return c;
                     }
@@ -171,24 +152,6 @@ namespace UnityEngine
 
         internal static Component AddComponent(GameObject go, Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type == typeof(RectTransform) && !(go.m_transform is RectTransform))
-                {
-                    ReplaceTransform(go, new RectTransform());
-                }
-                return go.m_transform;
-            }
-            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
-                {
-                    if (t != null && go.GetComponent(t) == null)
-                    {
-                        AddComponent(go, t);
-                    }
-                }
-            }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = go;
             go.m_components.Add(c);
@@ -220,7 +183,7 @@ namespace UnityEngine
                 mb.m_awoken = true;
                 Messages.Send(mb, "Awake");
             }
-            if (mb.m_enabled && !mb.m_enableSent && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy)
+            if (mb.m_enabled && !mb.m_enableSent && mb.m_gameObject.activeInHierarchy)
             {
                 mb.m_enableSent = true;
                 Messages.Send(mb, "OnEnable");
@@ -234,27 +197,6 @@ namespace UnityEngine
                 mb.m_enableSent = false;
                 Messages.Send(mb, "OnDisable");
             }
-        }
-
-        private static void ReplaceTransform(GameObject go, Transform replacement)
-        {
-            Transform old = go.m_transform;
-            replacement.m_gameObject = go;
-            replacement.CopyFrom(old);
-            replacement.m_parent = old.m_parent;
-            if (old.m_parent != null)
-            {
-                List<Transform> siblings = old.m_parent.m_children;
-                siblings[siblings.IndexOf(old)] = replacement;
-            }
-            foreach (Transform child in old.m_children)
-            {
-                child.m_parent = replacement;
-                replacement.m_children.Add(child);
-            }
-            go.m_components[0] = replacement;
-            go.m_transform = replacement;
-            old.m_destroyed = true;
         }
 
         #endregion
@@ -294,7 +236,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.m_components.ToArray())
             {
-                if (c is MonoBehaviour mb && !mb.m_destroyed && go.activeInHierarchy)
+                if (c is MonoBehaviour mb && go.activeInHierarchy)
                 {
                     Wake(mb);
                 }
@@ -347,30 +289,27 @@ namespace UnityEngine
 
         #region Destroy
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
-            if ((object)obj != null)
-            {
-                s_pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Time.s_time + delay));
-            }
+            s_pendingDestroy.Add(obj);
         }
 
         private static void ProcessDestroys()
         {
-            for (int i = 0; i < s_pendingDestroy.Count; i++)
+            // OnDestroy may queue more: those go in the same pass.
+            while (s_pendingDestroy.Count > 0)
             {
-                KeyValuePair<Object, double> entry = s_pendingDestroy[i];
-                if (entry.Value <= Time.s_time + 1E-6)
-                {
-                    s_pendingDestroy.RemoveAt(i--);
-                    DestroyNow(entry.Key);
-                }
+                Object obj = s_pendingDestroy[0];
+                s_pendingDestroy.RemoveAt(0);
+                DestroyNow(obj);
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        // A GameObject goes with its children and components; any other object (a sprite, a texture)
+        // only becomes equal to null.
+        private static void DestroyNow(Object obj)
         {
-            if ((object)obj == null || obj.m_destroyed)
+            if (obj.m_destroyed)
             {
                 return;
             }
@@ -386,43 +325,17 @@ namespace UnityEngine
                     go.m_transform.m_parent.m_children.Remove(go.m_transform);
                 }
             }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-            }
-            else if (obj is Component c)
-            {
-                if (c is MonoBehaviour mb)
-                {
-                    Disable(mb);
-                    Coroutine.StopAll(mb);
-                    if (mb.m_awoken)
-                    {
-                        Messages.Send(mb, "OnDestroy");
-                    }
-                    s_behaviours.Remove(mb);
-                }
-                c.m_destroyed = true;
-                c.m_gameObject.m_components.Remove(c);
-            }
-            else
-            {
-                obj.m_destroyed = true;
-            }
+            obj.m_destroyed = true;
         }
 
         private static void DestroyHierarchy(GameObject go)
         {
-            if (go.m_destroyed)
-            {
-                return;
-            }
             foreach (Component c in go.m_components.ToArray())
             {
                 if (c is MonoBehaviour mb)
                 {
                     Coroutine.StopAll(mb);
-                    if (mb.m_awoken && !mb.m_destroyed)
+                    if (mb.m_awoken)
                     {
                         Messages.Send(mb, "OnDestroy");
                     }
@@ -450,14 +363,14 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
-        internal static MethodInfo Find(Type type, string name, Type argType)
+        private static MethodInfo Find(Type type, string name, Type argType)
         {
             if (s_methods.TryGetValue((type, name), out MethodInfo found))
             {
                 return found;
             }
             Type[] args = argType == null ? Type.EmptyTypes : new[] { argType };
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, args, null);
                 if (found != null)
@@ -469,35 +382,34 @@ namespace UnityEngine
             return found;
         }
 
-        internal static object Send(Object target, string name)
+        internal static void Send(MonoBehaviour target, string name)
         {
-            return Invoke(target, Find(target.GetType(), name, null), null);
+            Invoke(target, Find(target.GetType(), name, null), null);
         }
 
-        internal static object Send(Object target, string name, bool arg)
+        internal static void Send(MonoBehaviour target, string name, bool arg)
         {
-            return Invoke(target, Find(target.GetType(), name, typeof(bool)), new object[] { arg });
+            Invoke(target, Find(target.GetType(), name, typeof(bool)), new object[] { arg });
         }
 
-        internal static object Send(Object target, string name, Collider2D arg)
+        internal static void Send(MonoBehaviour target, string name, Collider2D arg)
         {
-            return Invoke(target, Find(target.GetType(), name, typeof(Collider2D)), new object[] { arg });
+            Invoke(target, Find(target.GetType(), name, typeof(Collider2D)), new object[] { arg });
         }
 
-        private static object Invoke(Object target, MethodInfo method, object[] args)
+        private static void Invoke(MonoBehaviour target, MethodInfo method, object[] args)
         {
             if (method == null)
             {
-                return null;
+                return;
             }
             try
             {
-                return method.Invoke(target, args);
+                method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException ?? e);
-                return null;
+                Debug.LogException(e.InnerException);
             }
         }
     }
