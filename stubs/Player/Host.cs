@@ -22,7 +22,6 @@ namespace Player
 
         public static void Start()
         {
-            Engine.Reset();
             Screen.SetResolution(1080, 1920, false);
 
             GameObject cameraObject = new GameObject("Main Camera");
@@ -31,7 +30,6 @@ namespace Player
             cameraObject.transform.position = new Vector3(0f, 0f, -10f);
 
             GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
-            canvas.AddComponent<Canvas>();
             canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080f, 1920f);
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(1080f, 1920f);
 

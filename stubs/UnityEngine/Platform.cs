@@ -11,8 +11,8 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1080;
-        public static int height { get; private set; } = 1920;
+        public static int width { get; private set; }
+        public static int height { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -217,7 +217,7 @@ namespace UnityEngine
             {
                 foreach (string candidate in Directory.GetFiles(dir, Path.GetFileName(file) + ".*"))
                 {
-                    return new TextAsset(File.ReadAllText(candidate)) { name = Path.GetFileName(path) };
+                    return new TextAsset(File.ReadAllText(candidate));
                 }
             }
             return null;

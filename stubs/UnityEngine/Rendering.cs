@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine: the camera, sprite renderers and the art assets they hold (sprites,
-// textures, materials, shader property ids), particle systems and the UI Canvas. Nothing is drawn:
-// each keeps its values.
+// textures, materials, shader property ids) and particle systems. Nothing is drawn: each keeps its
+// values.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -155,9 +155,5 @@ namespace UnityEngine
                 set { m_system.m_shapeRadius = value; }
             }
         }
-    }
-
-    public sealed class Canvas : Behaviour
-    {
     }
 }

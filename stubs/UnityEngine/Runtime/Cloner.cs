@@ -83,7 +83,7 @@ namespace UnityEngine
 
         private static void CopyFields(object source, object target, Type type, Dictionary<object, object> map)
         {
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
+            for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
                 && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
                 bool engine = t.Assembly == s_engine;
