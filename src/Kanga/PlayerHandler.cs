@@ -11,11 +11,13 @@ namespace Kanga
     {
         public string GetPlayerID()
         {
-            if (SaveDataManager.GetString(BucketKanga.PLAYER_ID, null, null) == null)
+            string id = SaveDataManager.GetString(BucketKanga.PLAYER_ID, null, null);
+            if (id == null)
             {
-                SaveDataManager.SetString(BucketKanga.PLAYER_ID, null, Guid.NewGuid().ToString("N"));
+                id = Guid.NewGuid().ToString("N");
+                SaveDataManager.SetString(BucketKanga.PLAYER_ID, null, id);
             }
-            return SaveDataManager.GetString(BucketKanga.PLAYER_ID, null, null);
+            return id;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Kanga
 {
@@ -16,15 +17,7 @@ namespace Kanga
 
         public List<T> GetObjects<T>() where T : ServerObjectBase
         {
-            List<T> objects = new List<T>();
-            foreach (ServerObjectBase obj in m_objects)
-            {
-                if (obj is T)
-                {
-                    objects.Add((T)obj);
-                }
-            }
-            return objects;
+            return m_objects.OfType<T>().ToList();
         }
     }
 }

@@ -8,7 +8,6 @@ using Kanga.Save;
 using KangaObjects;
 using Services;
 using UI.Popups;
-using UnityEngine;
 
 namespace Kanga
 {
@@ -33,7 +32,6 @@ namespace Kanga
 
         public const string GAME_SETTINGS_ENDPOINT = "game/settings";
         private const string DEFAULT_GAME_ID = "kanga";
-        private const string GDPR_AGREED_KEY = "agreed_";
 
         protected AuthData AuthDetails;
 
@@ -60,20 +58,20 @@ namespace Kanga
         /// </summary>
         private void Start()
         {
-            if (IsProjectVersion() && m_minimumVersion != null && CompareVersions(Core.Utils.Application.GetApplicationVersion(), m_minimumVersion) < 0)
+            if (IsProjectVersion() && CompareVersions(Core.Utils.Application.GetApplicationVersion(), m_minimumVersion) < 0)
             {
                 ProcessUpdateAvailable();
                 return;
             }
 
-            if (!string.IsNullOrEmpty(m_messageBody))
+            if (m_messageBody != null)
             {
                 PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME).Init(m_messageTitle, m_messageBody);
             }
 
             // A version the player has agreed to or declined is not asked again.
             GDPRData gdpr = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().gdpr;
-            if (gdpr != null && !string.IsNullOrEmpty(gdpr.version) && SaveDataManager.GetInt(GDPR_AGREED_KEY, gdpr.version, -1) < 0)
+            if (gdpr != null && SaveDataManager.GetInt(BucketCore.GDPR_AGREED, gdpr.version, -1) < 0)
             {
                 PopupBase.ShowPopup<PopUpGDPR>(PopUpGDPR.PREFAB_NAME).Configure(gdpr);
             }
@@ -100,7 +98,6 @@ namespace Kanga
 
         protected virtual void ProcessUpdateAvailable()
         {
-            Debug.Log("[Server] version " + Core.Utils.Application.GetApplicationVersion() + " is below the minimum " + m_minimumVersion);
         }
 
         /// <summary>
@@ -148,23 +145,16 @@ namespace Kanga
             {
                 if (reply.status != 200)
                 {
-                    Hashtable error = new Hashtable();
-                    error["status"] = reply.status;
-                    error["error"] = answer.RootElement.GetProperty("error").GetString();
                     if (onError != null)
                     {
-                        onError(error);
+                        onError(new Hashtable { { "status", reply.status }, { "error", answer.RootElement.GetProperty("error").GetString() } });
                     }
                     return;
                 }
 
                 ReadStatus(answer.RootElement.GetProperty("status"));
 
-                List<string> documents = new List<string>();
-                foreach (JsonElement document in answer.RootElement.GetProperty("documents").EnumerateArray())
-                {
-                    documents.Add(document.GetRawText());
-                }
+                List<string> documents = ReadDocuments(answer.RootElement);
                 AddMissing(documents, SearchCache(request, entry, true));
 
                 StoreCacheEntry(cacheKey, documents, request.cacheToDisk);
@@ -179,7 +169,7 @@ namespace Kanga
         /// <summary>
         /// Compares dotted versions part by part as numbers; a missing part counts as 0.
         /// </summary>
-        public static int CompareVersions(string a, string b)
+        private static int CompareVersions(string a, string b)
         {
             string[] partsA = a.Split('.');
             string[] partsB = b.Split('.');
@@ -197,12 +187,9 @@ namespace Kanga
 
         private void ReadStatus(JsonElement status)
         {
+            m_minimumVersion = status.GetProperty("minimumVersion").GetString();
             JsonElement value;
-            if (status.TryGetProperty("minimumVersion", out value))
-            {
-                m_minimumVersion = value.GetString();
-            }
-            if (status.TryGetProperty("message", out value) && value.ValueKind == JsonValueKind.Object)
+            if (status.TryGetProperty("message", out value))
             {
                 m_messageTitle = value.GetProperty("title").GetString();
                 m_messageBody = value.GetProperty("body").GetString();
@@ -220,14 +207,7 @@ namespace Kanga
             {
                 using (JsonDocument document = JsonDocument.Parse(json))
                 {
-                    string docType = document.RootElement.GetProperty(ServerObjectDocument.KEY_TYPE).GetString();
-                    Type type = ServerObjectFactory.GetRegisteredType(docType);
-                    if (type == null)
-                    {
-                        Debug.LogWarning("[Server] unregistered document type " + docType);
-                        continue;
-                    }
-
+                    Type type = ServerObjectFactory.GetRegisteredType(document.RootElement.GetProperty(ServerObjectDocument.KEY_TYPE).GetString());
                     ServerObjectBase obj;
                     if (typeof(GameSettings).IsAssignableFrom(type))
                     {
@@ -251,17 +231,14 @@ namespace Kanga
         private CacheEntry GetCacheEntry(string cacheKey, bool fromDisk)
         {
             CacheEntry entry;
-            if (!m_cache.TryGetValue(cacheKey, out entry) && fromDisk && SaveDataManager.GetString(BucketKanga.SERVER_CACHE, cacheKey, null) != null)
+            string saved = fromDisk ? SaveDataManager.GetString(BucketKanga.SERVER_CACHE, cacheKey, null) : null;
+            if (!m_cache.TryGetValue(cacheKey, out entry) && saved != null)
             {
-                using (JsonDocument saved = JsonDocument.Parse(SaveDataManager.GetString(BucketKanga.SERVER_CACHE, cacheKey, null)))
+                using (JsonDocument document = JsonDocument.Parse(saved))
                 {
                     entry = new CacheEntry();
-                    entry.time = saved.RootElement.GetProperty("time").GetInt64();
-                    entry.documents = new List<string>();
-                    foreach (JsonElement document in saved.RootElement.GetProperty("documents").EnumerateArray())
-                    {
-                        entry.documents.Add(document.GetRawText());
-                    }
+                    entry.time = document.RootElement.GetProperty("time").GetInt64();
+                    entry.documents = ReadDocuments(document.RootElement);
                 }
                 m_cache[cacheKey] = entry;
             }
@@ -330,7 +307,7 @@ namespace Kanga
                     using (JsonDocument document = JsonDocument.Parse(json))
                     {
                         Type docType = ServerObjectFactory.GetRegisteredType(document.RootElement.GetProperty(ServerObjectDocument.KEY_TYPE).GetString());
-                        if (docType != null && type.IsAssignableFrom(docType))
+                        if (type.IsAssignableFrom(docType))
                         {
                             found.Add(json);
                         }
@@ -338,6 +315,20 @@ namespace Kanga
                 }
             }
             return found;
+        }
+
+        /// <summary>
+        /// The raw JSON of each document in the object's "documents" array, as the server's answer
+        /// and a saved cache entry hold them.
+        /// </summary>
+        private static List<string> ReadDocuments(JsonElement holder)
+        {
+            List<string> documents = new List<string>();
+            foreach (JsonElement document in holder.GetProperty("documents").EnumerateArray())
+            {
+                documents.Add(document.GetRawText());
+            }
+            return documents;
         }
 
         /// <summary>

@@ -116,10 +116,6 @@ namespace KangaObjects
         public QuestSettings questSettings;
         public GDPRSettings gdpr;
 
-        public GameSettings()
-        {
-        }
-
         protected override void AddMappings()
         {
             base.AddMappings();

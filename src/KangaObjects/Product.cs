@@ -30,7 +30,7 @@ namespace KangaObjects
 
         public List<string> GetInventoryItemCodes()
         {
-            return inventoryItemCodes != null ? new List<string>(inventoryItemCodes) : new List<string>();
+            return new List<string>(inventoryItemCodes);
         }
     }
 }

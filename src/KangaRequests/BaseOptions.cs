@@ -11,10 +11,6 @@ namespace KangaRequests
         public int cacheTimeOut { get; set; }
         public int requestGroupId { get; set; }
 
-        public BaseOptions()
-        {
-        }
-
         public void UpdateArgs(Hashtable args)
         {
             args["cache_time_out"] = cacheTimeOut;

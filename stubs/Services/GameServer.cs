@@ -8,6 +8,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Services
@@ -20,34 +21,19 @@ namespace Services
 
     public static class GameServer
     {
-        public const string DATA_FOLDER_ENV = "LOOPER_SERVER_DATA";
-        private const string STATUS_FILE = "server.json";
-
         /// <summary>
         /// Each POST as "endpoint key=value ..." with the keys in order.
         /// </summary>
         public static readonly List<string> Posts = new List<string>();
 
-        public static string GetDataFolder()
-        {
-            string folder = Environment.GetEnvironmentVariable(DATA_FOLDER_ENV);
-            return string.IsNullOrEmpty(folder) ? Path.Combine(AppContext.BaseDirectory, "ServerData") : folder;
-        }
-
         public static GameServerReply Send(string method, string endpoint, Hashtable args)
         {
-            string folder = GetDataFolder();
+            string folder = Environment.GetEnvironmentVariable("LOOPER_SERVER_DATA") ?? Path.Combine(AppContext.BaseDirectory, "ServerData");
             string documents = "[]";
             if (method == "POST")
             {
-                List<string> keys = new List<string>();
-                foreach (object key in args.Keys)
-                {
-                    keys.Add((string)key);
-                }
-                keys.Sort(StringComparer.Ordinal);
                 string record = endpoint;
-                foreach (string key in keys)
+                foreach (string key in args.Keys.Cast<string>().OrderBy(key => key, StringComparer.Ordinal))
                 {
                     record += " " + key + "=" + args[key];
                 }
@@ -65,8 +51,7 @@ namespace Services
                 documents = File.ReadAllText(file);
             }
 
-            string statusFile = Path.Combine(folder, STATUS_FILE);
-            string status = File.Exists(statusFile) ? File.ReadAllText(statusFile) : "{}";
+            string status = File.ReadAllText(Path.Combine(folder, "server.json"));
             return new GameServerReply { status = 200, body = "{\"status\":" + status + ",\"documents\":" + documents + "}" };
         }
     }

@@ -12,19 +12,17 @@ namespace Services
             public long delayMs;
             public string title;
             public string message;
-            public string data;
         }
 
         public static readonly List<Notification> Scheduled = new List<Notification>();
         public static readonly List<Notification> Cancelled = new List<Notification>();
 
-        public static void Schedule(long delayMs, string title, string message, string data)
+        public static void Schedule(long delayMs, string title, string message)
         {
             Notification notification = new Notification();
             notification.delayMs = delayMs;
             notification.title = title;
             notification.message = message;
-            notification.data = data;
             Scheduled.Add(notification);
             Debug.Log("[Push] scheduled in " + delayMs + " ms: " + title + " / " + message);
         }

@@ -21,15 +21,13 @@ namespace Core.Ads
             Failed,
         }
 
-        private bool m_noAdsPurchased;
-
         /// <summary>
         /// Returns whether an interstitial showed. The callback runs after it closes, or at once
         /// when none shows.
         /// </summary>
         public bool TryToShowInterstitial(string location, Action callback)
         {
-            if (m_noAdsPurchased || MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds()
+            if (MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds()
                 || !MonoSingleton<GameSettingsUtils>.Instance.CanShowInterstitialAtLocation(location)
                 || !AdNetwork.IsInterstitialReady(location))
             {
@@ -41,9 +39,11 @@ namespace Core.Ads
             return true;
         }
 
+        /// <summary>
+        /// Nothing to do: the store's no-ads receipt already stops the interstitials.
+        /// </summary>
         public void OnPurchasedNoAds()
         {
-            m_noAdsPurchased = true;
         }
 
         public bool CanShowUserRequestedAd(string placement)

@@ -19,7 +19,6 @@ namespace Core.GDPR
 
             protected override void AddMappings()
             {
-                base.AddMappings();
                 AddMapping<string>("bodyKey", () => bodyKey);
                 AddMapping<string>("linkKey", () => linkKey);
                 AddMapping<string>("link", () => link);
@@ -34,7 +33,6 @@ namespace Core.GDPR
 
         protected override void AddMappings()
         {
-            base.AddMappings();
             AddMapping<string>("version", () => version);
             AddMapping<string>("titleKey", () => titleKey);
             AddMapping<string>("revokeConsentIosKey", () => revokeConsentIosKey);

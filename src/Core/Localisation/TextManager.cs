@@ -18,12 +18,11 @@ namespace Core.Localisation
         {
             if (s_strings == null)
             {
-                TextAsset asset = Resources.Load<TextAsset>(STRINGS_PATH);
-                s_strings = asset == null ? new Dictionary<string, string>() : JsonSerializer.Deserialize<Dictionary<string, string>>(asset.text);
+                s_strings = JsonSerializer.Deserialize<Dictionary<string, string>>(Resources.Load<TextAsset>(STRINGS_PATH).text);
             }
 
             string text;
-            if (key != null && s_strings.TryGetValue(key, out text))
+            if (s_strings.TryGetValue(key, out text))
             {
                 return text;
             }

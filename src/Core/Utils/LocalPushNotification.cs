@@ -6,7 +6,7 @@ namespace Core.Utils
     {
         public static void SendLocalPushNotification(long delayMs, string title, string message, string data)
         {
-            PushNotifications.Schedule(delayMs, title, message, data);
+            PushNotifications.Schedule(delayMs, title, message);
         }
 
         public static void CancelAllLocalNotifications()

@@ -28,13 +28,13 @@ namespace Core.Utils
                 yield break;
             }
 
-            if (www.bytes != null && www.bytes.Length > 0)
+            if (www.bytes.Length > 0)
             {
                 WebImage.ServerImage image = new WebImage.ServerImage();
                 image.texture = www.texture;
                 onSuccess(image);
             }
-            else if (onError != null)
+            else
             {
                 onError("No image at " + url);
             }

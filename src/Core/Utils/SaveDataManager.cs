@@ -104,8 +104,7 @@ namespace Core.Utils
         /// </summary>
         public static long GetLong(string key, long def)
         {
-            string entry = Entry(key, null);
-            return (entry == null || !PlayerPrefs.HasKey(entry)) ? def : long.Parse(PlayerPrefs.GetString(entry));
+            return long.Parse(GetString(key, null, def.ToString()));
         }
 
         public static void SetLong(string key, long value)
@@ -115,12 +114,7 @@ namespace Core.Utils
 
         public static void SetLong(string key, string subKey, long value)
         {
-            string entry = Entry(key, subKey);
-            if (entry != null)
-            {
-                PlayerPrefs.SetString(entry, value.ToString());
-                PlayerPrefs.Save();
-            }
+            SetString(key, subKey, value.ToString());
         }
 
         public static string GetString(string key, string subKey, string def)
