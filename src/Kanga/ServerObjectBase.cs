@@ -47,7 +47,7 @@ namespace Kanga
             foreach (KeyValuePair<string, FieldInfo> mapping in m_mappings)
             {
                 JsonElement value;
-                if (data.TryGetProperty(mapping.Key, out value) && value.ValueKind != JsonValueKind.Null)
+                if (data.TryGetProperty(mapping.Key, out value))
                 {
                     mapping.Value.SetValue(this, ReadValue(value, mapping.Value.FieldType));
                 }

@@ -19,14 +19,9 @@ namespace Kanga
             s_types[docType] = typeof(T);
         }
 
-        /// <summary>
-        /// The class registered for the type name, or null.
-        /// </summary>
         public static Type GetRegisteredType(string docType)
         {
-            Type type;
-            s_types.TryGetValue(docType, out type);
-            return type;
+            return s_types[docType];
         }
     }
 }

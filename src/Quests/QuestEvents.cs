@@ -1,8 +1,5 @@
 namespace Quests
 {
-    /// <summary>
-    /// Events of the quest system.
-    /// </summary>
     public class QuestEvents
     {
         public delegate void QuestEvent();

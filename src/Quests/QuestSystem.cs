@@ -89,7 +89,7 @@ namespace Quests
         /// </summary>
         public Quest StartQuestByIndex(int index)
         {
-            if (index < 0 || index >= m_queuedQuests.Count)
+            if (index >= m_queuedQuests.Count)
             {
                 return null;
             }
@@ -103,11 +103,6 @@ namespace Quests
 
         public Quest StartRandomQuest()
         {
-            if (m_queuedQuests.Count == 0)
-            {
-                return null;
-            }
-
             return StartQuestByIndex(UnityEngine.Random.Range(0, m_queuedQuests.Count));
         }
 

@@ -50,8 +50,7 @@ namespace Kanga.Market
         /// </summary>
         public string GetSubscriptionProductID()
         {
-            GameSettings settings = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
-            return settings.subscriptionSettings != null ? settings.subscriptionSettings.productID : null;
+            return MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().subscriptionSettings.productID;
         }
 
         public bool HasPurchasedNoAds()

@@ -1,5 +1,4 @@
 using Core.Utils;
-using KangaObjects;
 
 namespace Kanga.Market
 {
@@ -11,8 +10,7 @@ namespace Kanga.Market
     {
         public bool GetSubscriptionEnabled()
         {
-            GameSettings settings = MonoSingleton<GameSettingsManager>.Instance.GetGameSettings();
-            return SubscriptionEnabledClientSwitch() && settings.subscriptionSettings != null && settings.subscriptionSettings.enabled;
+            return SubscriptionEnabledClientSwitch() && MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().subscriptionSettings.enabled;
         }
 
         protected virtual bool SubscriptionEnabledClientSwitch()
