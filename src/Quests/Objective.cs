@@ -52,14 +52,7 @@ namespace Quests
 
         protected static Dispatcher.Param FindParam(Dispatcher.Param[] parameters, string name)
         {
-            foreach (Dispatcher.Param param in parameters)
-            {
-                if (param.name == name)
-                {
-                    return param;
-                }
-            }
-            return null;
+            return System.Array.Find(parameters, param => param.name == name);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Core.Analytics;
 
 namespace Quests
@@ -38,12 +39,7 @@ namespace Quests
 
         public List<Objective> GetObjectives()
         {
-            List<Objective> objectives = new List<Objective>();
-            foreach (SubQuest subQuest in m_subQuests)
-            {
-                objectives.AddRange(subQuest.Objectives);
-            }
-            return objectives;
+            return m_subQuests.SelectMany(subQuest => subQuest.Objectives).ToList();
         }
 
         /// <summary>
@@ -65,14 +61,7 @@ namespace Quests
 
         private SubQuest GetCurrentSubQuest()
         {
-            foreach (SubQuest subQuest in m_subQuests)
-            {
-                if (!subQuest.IsComplete)
-                {
-                    return subQuest;
-                }
-            }
-            return null;
+            return m_subQuests.FirstOrDefault(subQuest => !subQuest.IsComplete);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Core.Analytics;
 
 namespace Quests
@@ -21,30 +22,12 @@ namespace Quests
 
         public bool IsComplete
         {
-            get
-            {
-                foreach (Objective objective in m_objectives)
-                {
-                    if (!objective.IsComplete)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
+            get { return m_objectives.All(objective => objective.IsComplete); }
         }
 
         public T GetFirstObjectiveOfType<T>() where T : Objective
         {
-            foreach (Objective objective in m_objectives)
-            {
-                T typed = objective as T;
-                if (typed != null)
-                {
-                    return typed;
-                }
-            }
-            return null;
+            return m_objectives.OfType<T>().FirstOrDefault();
         }
 
         public bool HandleEvent(string eventName, Dispatcher.Param[] parameters)

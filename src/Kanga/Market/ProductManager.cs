@@ -75,7 +75,7 @@ namespace Kanga.Market
 
         public void BuyProduct(Product product, Action<Product, PurchaseResult> callback)
         {
-            PurchaseResult result = product != null && AppStore.Purchase(product.productID) ? PurchaseResult.SUCCESS : PurchaseResult.FAILED;
+            PurchaseResult result = AppStore.Purchase(product.productID) ? PurchaseResult.SUCCESS : PurchaseResult.FAILED;
             if (result == PurchaseResult.SUCCESS)
             {
                 foreach (string code in product.GetInventoryItemCodes())
@@ -88,14 +88,7 @@ namespace Kanga.Market
 
         private bool HasPurchasedCategory(string category)
         {
-            foreach (Product product in GetAllShopProducts(category))
-            {
-                if (AppStore.HasReceipt(product.productID))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return GetAllShopProducts(category).Exists(product => AppStore.HasReceipt(product.productID));
         }
     }
 }
