@@ -5,9 +5,7 @@ public static class AudioClips
 {
     public enum EPriority
     {
-        LOW,
-        MEDIUM,
-        HIGH
+        HIGH = 2
     }
 
     public const string MENU_SELECT = "MENU_SELECT";

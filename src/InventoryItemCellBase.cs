@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// A customise cell showing one item: locked (with the XP that unlocks it), unlocked (with an
 /// equip button) or equipped.
 /// </summary>
-public class InventoryItemCellBase : MonoBehaviour
+public abstract class InventoryItemCellBase : MonoBehaviour
 {
     public enum CellState
     {
@@ -86,10 +86,5 @@ public class InventoryItemCellBase : MonoBehaviour
         m_title.gameObject.SetActive(false);
     }
 
-    protected virtual void EquipItem()
-    {
-        MonoSingleton<InventoryItemThemeManager>.Instance.EquipItem(m_item, m_itemInfo.category);
-        SetState(CellState.EQUIPPED);
-        UIEvents.SendItemEquipped(m_itemInfo);
-    }
+    protected abstract void EquipItem();
 }

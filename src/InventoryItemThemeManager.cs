@@ -11,15 +11,9 @@ public class InventoryItemThemeManager : MonoSingleton<InventoryItemThemeManager
 {
     private const string ACCESSORS_FOLDER = "Items";
 
-    private List<InventoryItemAccessor> m_accessors;
-
     public List<InventoryItemAccessor> GetAllAccessors()
     {
-        if (m_accessors == null)
-        {
-            m_accessors = new List<InventoryItemAccessor>(Resources.LoadAll<InventoryItemAccessor>(ACCESSORS_FOLDER));
-        }
-        return m_accessors;
+        return new List<InventoryItemAccessor>(Resources.LoadAll<InventoryItemAccessor>(ACCESSORS_FOLDER));
     }
 
     public InventoryItemAccessor GetItemInformation(string clientID)
@@ -29,14 +23,7 @@ public class InventoryItemThemeManager : MonoSingleton<InventoryItemThemeManager
 
     public void EquipItem(InventoryItem item, string category)
     {
-        // One flag per item of the category, so only the chosen one stays set.
-        foreach (InventoryItemAccessor accessor in GetAllAccessors())
-        {
-            if (accessor.category == category)
-            {
-                SaveDataManager.SetBool(BucketXP.EQUIPPED_ITEM, accessor.clientID, accessor.clientID == item.clientID);
-            }
-        }
+        SaveDataManager.SetString(BucketXP.EQUIPPED_ITEM, category, item.clientID);
     }
 
     /// <summary>
@@ -44,8 +31,7 @@ public class InventoryItemThemeManager : MonoSingleton<InventoryItemThemeManager
     /// </summary>
     public InventoryItemAccessor GetCurrentlyEquippeditemFromCatagory(string category)
     {
-        List<InventoryItemAccessor> accessors = GetAllAccessors().FindAll(accessor => accessor.category == category);
-        InventoryItemAccessor equipped = accessors.Find(accessor => SaveDataManager.GetBool(BucketXP.EQUIPPED_ITEM, accessor.clientID));
-        return equipped != null ? equipped : accessors.Find(accessor => accessor.isDefault);
+        InventoryItemAccessor equipped = GetItemInformation(SaveDataManager.GetString(BucketXP.EQUIPPED_ITEM, category, null));
+        return equipped != null ? equipped : GetAllAccessors().Find(accessor => accessor.category == category && accessor.isDefault);
     }
 }

@@ -16,7 +16,6 @@ public class LevelManager : MonoSingleton<LevelManager>, LooperServers.LevelServ
 
     private List<LooperServerObject.Level> m_levels = new List<LooperServerObject.Level>();
     private Dictionary<string, LooperServerObject.LevelBezierInfo> m_levelBezierInfos = new Dictionary<string, LooperServerObject.LevelBezierInfo>();
-    private List<SoundLayers> m_vipTracks;
 
     // The slow-down for levels lost before applies to the first game after a boot, or after the
     // app comes back from a pause of at least resumeLevelLostSessionPausedDuration.
@@ -290,11 +289,7 @@ public class LevelManager : MonoSingleton<LevelManager>, LooperServers.LevelServ
     /// </summary>
     public List<SoundLayers> GetVIPAudioVipTracks()
     {
-        if (m_vipTracks == null)
-        {
-            m_vipTracks = new List<SoundLayers>(Resources.LoadAll<SoundLayers>(VIP_TRACKS_DIR));
-        }
-        return m_vipTracks;
+        return new List<SoundLayers>(Resources.LoadAll<SoundLayers>(VIP_TRACKS_DIR));
     }
 
     #endregion

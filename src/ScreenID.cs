@@ -3,7 +3,6 @@
 /// </summary>
 public enum ScreenID
 {
-    NONE,
     SPLASH_SCREEN,
     START_SCREEN,
     LEVEL_SELECT_SCREEN,

@@ -20,29 +20,20 @@ namespace UI
         public Screen PushScreen(Screen prefab, bool pushBehind)
         {
             Debug.Log("[Screen] push " + prefab.name);
-            return AddScreen(prefab, pushBehind);
+            return AddScreen(prefab);
         }
 
         /// <summary>
-        /// The new screen takes the place of the top one. pushBehind only orders the two while both
-        /// exist; with no transition the result is the same.
+        /// The new screen takes the place of the top one.
         /// </summary>
         public Screen ReplaceScreen(string path, bool pushBehind)
         {
             Screen prefab = LoadScreen(path);
             Debug.Log("[Screen] replace " + prefab.name);
             Screen old = GetCurrentScreen();
-            Screen screen = AddScreen(prefab, pushBehind);
-            if (old != null)
-            {
-                m_screens.Remove(old);
-                Destroy(old.gameObject);
-            }
-            if (pushBehind)
-            {
-                screen.gameObject.SetActive(true);
-                screen.SendScreenEvent();
-            }
+            Screen screen = AddScreen(prefab);
+            m_screens.Remove(old);
+            Destroy(old.gameObject);
             return screen;
         }
 
@@ -50,12 +41,12 @@ namespace UI
         {
             Screen prefab = LoadScreen(path);
             Debug.Log("[Screen] replaceAll " + prefab.name);
-            for (int i = 0; i < m_screens.Count; i++)
+            foreach (Screen screen in m_screens)
             {
-                Destroy(m_screens[i].gameObject);
+                Destroy(screen.gameObject);
             }
             m_screens.Clear();
-            return AddScreen(prefab, false);
+            return AddScreen(prefab);
         }
 
         /// <summary>
@@ -67,12 +58,7 @@ namespace UI
             Debug.Log("[Screen] pop " + top.name);
             m_screens.Remove(top);
             Destroy(top.gameObject);
-
-            Screen current = GetCurrentScreen();
-            if (current != null)
-            {
-                current.ReEnable();
-            }
+            GetCurrentScreen().ReEnable();
         }
 
         public int GetScreenStackCount()
@@ -90,20 +76,11 @@ namespace UI
             return Resources.Load<GameObject>(path).GetComponent<Screen>();
         }
 
-        private Screen AddScreen(Screen prefab, bool pushBehind)
+        private Screen AddScreen(Screen prefab)
         {
             Screen top = GetCurrentScreen();
             Screen screen = Instantiate(prefab, transform);
             screen.name = prefab.name;
-
-            if (pushBehind && top != null)
-            {
-                screen.transform.SetSiblingIndex(top.transform.GetSiblingIndex());
-                screen.gameObject.SetActive(false);
-                m_screens.Insert(m_screens.Count - 1, screen);
-                return screen;
-            }
-
             screen.transform.SetSiblingIndex(GetFirstPopupIndex());
             m_screens.Add(screen);
             if (top != null)

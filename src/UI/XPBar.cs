@@ -17,21 +17,17 @@ namespace UI
         public const string REWARD_SCREEN = "Prefabs/Screens/XPRewardScreen";
 
         private const float FILL_TIME = 1f;
-        private const float TOOLTIP_TIME = 3f;
         private const string TOOLTIP_TEXT = "XPBar.ToolTip";
         private const string TOOLTIP_ALL_UNLOCKED = "XPBar.AllUnlocked";
 
         [SerializeField] private Image m_fill;
         [SerializeField] private Text m_xpText;
-        [SerializeField] private GameObject m_toolTip;
-        [SerializeField] private Text m_toolTipText;
+        [SerializeField] private Text m_toolTip;
 
         private float m_shownXP;
         private int m_targetXP;
         private float m_fillSpeed;
         private bool m_filling;
-        private Action m_onFilled;
-        private float m_toolTipTimer;
 
         private void OnEnable()
         {
@@ -58,45 +54,27 @@ namespace UI
 
         private void Update()
         {
-            if (m_toolTipTimer > 0f)
-            {
-                m_toolTipTimer -= Time.deltaTime;
-                if (m_toolTipTimer <= 0f)
-                {
-                    m_toolTip.SetActive(false);
-                }
-            }
-
             if (m_filling)
             {
                 m_shownXP = Mathf.Min(m_shownXP + m_fillSpeed * Time.deltaTime, m_targetXP);
                 Refresh();
                 if (m_shownXP >= m_targetXP)
                 {
-                    FinishFilling(m_onFilled == null);
+                    FinishFilling(true);
                 }
             }
         }
 
         /// <summary>
-        /// Ends the fill and then calls onDone: at once when finishNow, else when the fill ends. An
-        /// interrupted fill shows no reward screen.
+        /// Ends the fill at once, with no reward screen, and calls onDone.
         /// </summary>
         public void InterruptBar(Action onDone, bool finishNow)
         {
-            if (m_filling && finishNow)
+            if (m_filling)
             {
                 FinishFilling(false);
             }
-
-            if (m_filling)
-            {
-                m_onFilled = onDone;
-            }
-            else
-            {
-                onDone();
-            }
+            onDone();
         }
 
         public void ShowToolTip()
@@ -105,9 +83,7 @@ namespace UI
             int from;
             int to;
             XPManager.Instance.GetUnlockRange(xp, out from, out to);
-            m_toolTipText.text = to > from ? string.Format(TextManager.Get(TOOLTIP_TEXT), to - xp) : TextManager.Get(TOOLTIP_ALL_UNLOCKED);
-            m_toolTip.SetActive(true);
-            m_toolTipTimer = TOOLTIP_TIME;
+            m_toolTip.text = to > from ? string.Format(TextManager.Get(TOOLTIP_TEXT), to - xp) : TextManager.Get(TOOLTIP_ALL_UNLOCKED);
         }
 
         private void FinishFilling(bool showReward)
@@ -124,13 +100,6 @@ namespace UI
             {
                 Screen screen = MonoSingleton<ScreenManager>.Instance.PushScreen(REWARD_SCREEN, false);
                 screen.GetComponent<XPRewardScreen>().Config(MonoSingleton<ScreenManager>.Instance.PopScreen, reward, true, false);
-            }
-
-            Action onFilled = m_onFilled;
-            m_onFilled = null;
-            if (onFilled != null)
-            {
-                onFilled();
             }
         }
 

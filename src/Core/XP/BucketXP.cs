@@ -9,7 +9,7 @@ namespace Core.XP
     {
         public const string XP_TOTAL = "xp_total";
         /// <summary>
-        /// One flag per item, the item's clientID as the subkey.
+        /// The equipped item's clientID, the category as the subkey.
         /// </summary>
         public const string EQUIPPED_ITEM = "xp_equipped_item";
         /// <summary>

@@ -5,7 +5,6 @@ using Core.Utils;
 using Kanga;
 using Kanga.Market;
 using KangaObjects;
-using UnityEngine;
 
 namespace Core.XP
 {
@@ -27,7 +26,6 @@ namespace Core.XP
             int oldXP = GetXP();
             int newXP = oldXP + xp;
             SaveDataManager.SetInt(BucketXP.XP_TOTAL, newXP);
-            Debug.Log("[XP] +" + xp + " = " + newXP);
 
             foreach (InventoryItem item in GetXPItems())
             {
@@ -43,7 +41,6 @@ namespace Core.XP
 
         public void GiveItem(InventoryItem item)
         {
-            Debug.Log("[XP] unlocked " + item.clientID);
             MonoSingleton<MutationHistoryManager>.Instance.DoInventoryTransaction(item.code, 1);
             MonoSingleton<NotificationRefresher>.Instance.SetNotificationUnread(item.category);
         }
