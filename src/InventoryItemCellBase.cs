@@ -47,9 +47,6 @@ public abstract class InventoryItemCellBase : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The equip button.
-    /// </summary>
     public void OnEquipPressed()
     {
         EquipItem();

@@ -6,9 +6,6 @@ using Kanga.Market;
 /// </summary>
 public static class LooperProducts
 {
-    /// <summary>
-    /// Whether the player holds the VIP subscription.
-    /// </summary>
     public static bool HasSubscriptionProduct()
     {
         return MonoSingleton<ProductManager>.Instance.HasPurchasedSubscription();

@@ -105,11 +105,7 @@ namespace Core.XP
         /// </summary>
         public List<InventoryItem> GetAvailableAndUnlockedItemsForCustomisation(string category)
         {
-            return MonoSingleton<InventoryItemManager>.Instance.GetAllInventoryItems().FindAll(item =>
-            {
-                InventoryItemAccessor info = MonoSingleton<InventoryItemThemeManager>.Instance.GetItemInformation(item.clientID);
-                return item.category == category && info != null && (item.xpToUnlock > 0 || IsItemUnlocked(item));
-            });
+            return MonoSingleton<InventoryItemManager>.Instance.GetAllInventoryItems().FindAll(item => item.category == category && (item.xpToUnlock > 0 || IsItemUnlocked(item)));
         }
 
         private List<InventoryItem> GetLockedItems(string[] rarityCodes)
