@@ -1,8 +1,9 @@
 using Core.Utils;
+using UnityEngine;
 
 /// <summary>
-/// Told which menu screen shows and which triggers the game fires (a completed challenge, with the
-/// number completed); nothing in this game acts on them.
+/// Follows the menu screen showing and the triggers the game fires (a completed challenge, with
+/// the number completed).
 /// </summary>
 public class MenuObserver : MonoSingleton<MenuObserver>
 {
@@ -11,11 +12,15 @@ public class MenuObserver : MonoSingleton<MenuObserver>
         COMPLETED_CHALLENGE
     }
 
+    private ScreenID m_currentScreen;
+
     public void SetCurrentScreen(ScreenID screen)
     {
+        m_currentScreen = screen;
     }
 
     public void FireTrigger(Triggers trigger, int value)
     {
+        Debug.Log("[MenuObserver] " + trigger + " " + value + " on " + m_currentScreen);
     }
 }

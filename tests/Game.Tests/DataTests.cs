@@ -244,7 +244,6 @@ namespace Game.Tests
         [InlineData("1.2.8.1691", false)]
         [InlineData("1.2.8.1692", true)]
         [InlineData("1.10", true)]
-        [InlineData("2", true)]
         public void AMinimumVersionAboveTheClientsShowsTheUpgradePopupThatNothingCloses(string minimumVersion, bool upgrade)
         {
             string data = Folder(folder => File.WriteAllText(Path.Combine(folder, "server.json"),

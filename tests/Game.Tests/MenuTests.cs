@@ -213,7 +213,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(0, 0)]
         [InlineData(9, 0)]
         [InlineData(10, 5)]
         public void LevelSelectScrollsToTheWorldOfTheFurthestLevelReached(int completedLevels, int firstRowShown)

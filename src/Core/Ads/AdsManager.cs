@@ -21,13 +21,15 @@ namespace Core.Ads
             Failed,
         }
 
+        private bool m_noAdsPurchased;
+
         /// <summary>
         /// Returns whether an interstitial showed. The callback runs after it closes, or at once
         /// when none shows.
         /// </summary>
         public bool TryToShowInterstitial(string location, Action callback)
         {
-            if (MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds()
+            if (m_noAdsPurchased || MonoSingleton<ProductManager>.Instance.HasPurchasedNoAds()
                 || !MonoSingleton<GameSettingsUtils>.Instance.CanShowInterstitialAtLocation(location)
                 || !AdNetwork.IsInterstitialReady(location))
             {
@@ -39,11 +41,9 @@ namespace Core.Ads
             return true;
         }
 
-        /// <summary>
-        /// Nothing to do: the store's no-ads receipt already stops the interstitials.
-        /// </summary>
         public void OnPurchasedNoAds()
         {
+            m_noAdsPurchased = true;
         }
 
         public bool CanShowUserRequestedAd(string placement)
