@@ -23,7 +23,8 @@ namespace UI
 
         public void OnPressed()
         {
-            m_onPressed();
+            if (m_onPressed != null)
+                m_onPressed();
         }
     }
 }

@@ -389,6 +389,9 @@ namespace Game.Tests
             Assert.True(Active("LevelComplete"));
             Assert.Null(Find<XPRewardScreen>());
 
+            // No XP on a special level: Double XP was never configured, and pressing it does nothing.
+            Assert.DoesNotContain("error", Run("press DoubleXPButton.OnPressed"));
+
             // The win buttons wait for the prize.
             Run(PRESS + "Win_OnNextLevelPressed false", "frames 2");
             Assert.Equal(9, Gameplay().GetLevelNumber());

@@ -15,6 +15,7 @@ namespace Game.Tests
     {
         private static readonly string[] WIN_FIRST_LEVEL = { "press FTUE.OnClick", "wait 1", "press FTUE.OnClick", "press FTUE.OnClick", "wait 5" };
         private static readonly string[] TAP_THREE_BEATS = { "press GameplayScreen.OnScreenPressed", "wait 1.5", "press GameplayScreen.OnScreenPressed", "wait 1.5", "press GameplayScreen.OnScreenPressed", "wait 5" };
+        private static readonly string[] LOSE = { "press GameplayScreen.OnScreenPressed", "frames 2", "press GameplayScreen.OnScreenPressed", "wait 3" };
         private static readonly string[] PAUSE_RESTART = { "press GameplayScreen.OnPausePressed", "press GameplayScreen.Pause_OnRestartPressed", "frames 10" };
         private const string NEXT_LEVEL = "press GameplayScreen.Win_OnNextLevelPressed false";
 
@@ -52,7 +53,8 @@ namespace Game.Tests
             PlayToLevelTwo();
             while (Fails(1) < Settings.gameVideoRewards.solution.loseThreshold)
             {
-                TestGame.Run("press GameplayScreen.OnScreenPressed", "frames 2", "press GameplayScreen.OnScreenPressed", "wait 3", "press LevelFailedPopUp.OnRetryPressed", "frames 10");
+                TestGame.Run(LOSE);
+                TestGame.Run("press LevelFailedPopUp.OnRetryPressed", "frames 10");
             }
 
             Assert.True(Shown<SlowDownWidget>() && Shown<HelpingHandWidget>() && Shown<SolutionWidget>());
@@ -74,6 +76,29 @@ namespace Game.Tests
 
             TestGame.Run("press GameplayScreen.OnScreenPressed", "wait 2", "press GameplayScreen.OnScreenPressed", "wait 4");
             Assert.NotNull(TestGame.Find<LevelCompleteScreen>());
+        }
+
+        [Fact]
+        public void ALossCountsOnceReportsTheTouchAndItsRetryOrHomeLowersTheSpeedOnce()
+        {
+            PlayToLevelTwo();
+            for (int fails = 1; fails <= Settings.gameVideoRewards.slowDown.loseThreshold; fails++)
+            {
+                Assert.Empty(TestGame.Events("slow_down_offered"));
+                float speed = SaveDataManager.GetFloat("dynamic_difficulty", 0);
+                TestGame.Run(LOSE);
+                TestGame.Run("press LevelFailedPopUp.OnRetryPressed", "frames 10");
+                Assert.Equal(fails, Fails(1));
+                Assert.Equal(speed - Settings.dynamicDifficulty.decrementSpeed, SaveDataManager.GetFloat("dynamic_difficulty", 0), 3);
+            }
+            Assert.Single(TestGame.Events("slow_down_offered"));
+
+            TestGame.Run(LOSE);
+            TestGame.Run("press LevelFailedPopUp.OnHomePressed", "frames 10");
+            Assert.NotNull(TestGame.Find<StartScreen>());
+            IEnumerable<AnalyticsBackEnd.SentEvent> losses = TestGame.Events("looper_game_over_stats").Skip(1);
+            Assert.Equal(new object[] { "retry", "retry", "home" }, losses.Select(e => Param(e, "next_option")));
+            Assert.All(losses, e => Assert.Equal(("failed", "collision"), (Param(e, "status"), Param(e, "cause"))));
         }
 
         [Fact]

@@ -3,7 +3,8 @@ using Core.Utils;
 namespace UI.Popups
 {
     /// <summary>
-    /// Shown when a level is lost. Retry and Home take the gameplay screen's pause-menu paths.
+    /// Shown when a level is lost. The touch has already counted the fail; Retry and Home report
+    /// the loss and lower the speed once, then restart the level or go home.
     /// </summary>
     public class LevelFailedPopUp : PopupBase
     {
@@ -16,14 +17,21 @@ namespace UI.Popups
 
         public void OnRetryPressed()
         {
-            Close();
-            m_gameplayScreen.Pause_OnRestartPressed();
+            ReportLoss("retry");
+            m_gameplayScreen.Restart();
         }
 
         public void OnHomePressed()
         {
+            ReportLoss("home");
+            m_gameplayScreen.Home();
+        }
+
+        private void ReportLoss(string nextOption)
+        {
             Close();
-            m_gameplayScreen.Pause_OnHomePressed();
+            m_gameplayScreen.SendGameOverEvent("failed", "collision", nextOption);
+            LooperSaveManager.DecreaseDynamicDifficulty();
         }
 
         protected override void OnBackPressed()
