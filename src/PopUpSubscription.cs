@@ -1,3 +1,4 @@
+using Core.Analytics;
 using Core.Utils;
 using Kanga.Market;
 using KangaObjects;
@@ -39,7 +40,21 @@ public class PopUpSubscription : PopupBase
     protected static void ShowSubPopup()
     {
         s_shownThisSession = true;
+        Dispatcher.SendEvent(Events.VIP_SHOWN);
         ShowPopup<PopUpSubscription>(PREFAB_PATH);
+    }
+
+    /// <summary>
+    /// A screen's VIP entry (the level-complete VIP button, the customise screen's VIP header):
+    /// pressing it opens the offer.
+    /// </summary>
+    public class VIPButton : MonoBehaviour
+    {
+        public void OnPressed()
+        {
+            Dispatcher.SendEvent(Events.VIP_PRESSED);
+            ShowSubPopup();
+        }
     }
 
     /// <summary>

@@ -341,9 +341,9 @@ namespace Game.Tests
         [Fact]
         public void TheDebugPanelCalls()
         {
-            TestGame.Boot();
+            TestGame.Boot(keepBootOffer: true);
             Assert.NotNull(TestGame.Find<DebuggingGUI>());
-            TestGame.Run("frames 10", "press PopUpGDPR.OnAgreePressed false", "frames 10");
+            TestGame.Run("frames 10", "press PopUpGDPR.OnAgreePressed false", "press PopUpSubscriptionFullScreen.OnCloseButtonPressed", "frames 10");
             Assert.Null(TestGame.Find<DebuggingGUI>());
 
             // The panel destroys itself on its first frame: each use is a new one of the same prefab.

@@ -306,9 +306,72 @@ namespace Game.Tests
             SaveDataManager.SetLong(BucketCore.INSTALL_TIME, Date.GetEpochTimeMills() - 2L * 24 * 3600 * 1000);
             TestGame.Run("press GameplayScreen.Win_OnRestartPressed", "frames 10", "press GameplayScreen.OnScreenPressed", "wait 1", "press GameplayScreen.OnScreenPressed", "wait 5");
             shown = TestGame.Run("show");
-            Assert.Contains("VIP [Text] \"Become VIP\"", shown);
+            Assert.Contains("VIP [Text, Button, VIPButton, PersistentCall] \"Become VIP\"", shown);
             Assert.DoesNotContain("Customise [Text, Button, PersistentCall]", shown);
             Assert.Equal(0, SaveDataManager.GetInt("VIP_LEVEL_COMPLETE_BUTTON_SHOW_COUNT", -1));
+        }
+
+        [Fact]
+        public void TheVIPButtonAndTheCustomiseHeaderOpenTheOfferWhoseCloseReachesTheirScreens()
+        {
+            TestGame.BootToFirstLevel();
+            SaveDataManager.SetInt("VIP_LEVEL_COMPLETE_BUTTON_SHOW_COUNT", 2);
+            SaveDataManager.SetLong(BucketCore.INSTALL_TIME, Date.GetEpochTimeMills() - 2L * 24 * 3600 * 1000);
+            TestGame.Run(WIN_FIRST_LEVEL);
+            TestGame.Run("press VIPButton.OnPressed", "frames 2");
+            Assert.NotNull(TestGame.Find<LooperPopUpSubscription>());
+            TestGame.Run("press LooperPopUpSubscription.OnCloseButtonPressed", "frames 2");
+            Assert.Null(TestGame.Find<LooperPopUpSubscription>());
+            Assert.Contains("\"Become VIP\"", TestGame.Run("show"));
+
+            // The customise screen's header opens it too; a subscription bought there rebuilds that
+            // screen without the header and gives the win screen's VIP place back to Customise.
+            TestGame.Run("press GameplayScreen.OnCustomisePressed", "frames 2");
+            MonoCategoryCustomiseScreen customise = TestGame.Find<MonoCategoryCustomiseScreen>();
+            Services.AppStore.SetPaidForTest(true);
+            TestGame.Run("press VIPButton.OnPressed", "frames 2", "press LooperPopUpSubscription.OnSubsWeeklyPressed", "frames 2");
+            Assert.True(customise == null);
+            Assert.DoesNotContain("\"Become VIP\"", TestGame.Run("show"));
+            TestGame.Run("press MonoCategoryCustomiseScreen.OnBackButtonPressed", "frames 2");
+            Assert.Contains("Customise [Text, Button, PersistentCall] \"Customise\"", TestGame.Run("show"));
+            Assert.Equal(2, TestGame.Events("vip_pressed").Count);
+            Assert.Equal(2, TestGame.Events("vip_shown").Count);
+        }
+
+        [Fact]
+        public void TheBootShowsTheFullScreenOfferUnlessASubscriptionIsOwned()
+        {
+            int closed = 0;
+            System.Action onClosed = () => closed++;
+            UIEvents.SubscriptionClosed += onClosed;
+            try
+            {
+                TestGame.Boot(keepBootOffer: true);
+                string shown = TestGame.Run("frames 2", "show");
+                Assert.Contains("VIPBeats [Text] \"3 exclusive VIP beats\"", shown);
+                Assert.Contains("Cost [Text] \"$2.99\"", shown);
+                Assert.Single(TestGame.Events("vip_boot_shown"));
+
+                Assert.Contains("store.vip.weekly: unpaid", TestGame.Run("press PopUpSubscriptionFullScreen.OnSubscribePressed", "frames 2"));
+                Assert.Single(TestGame.Events("vip_boot_button_pressed"));
+                UnityEngine.Application.internetReachability = NetworkReachability.NotReachable;
+                Assert.DoesNotContain("error", TestGame.Run("press PopUpSubscriptionFullScreen.OnSubscribePressed", "frames 2", "press PopupNoConnection.OnOKPressed", "frames 2"));
+                Assert.NotNull(TestGame.Find<PopUpSubscriptionFullScreen>());
+                TestGame.Run("press PopUpSubscriptionFullScreen.OnCloseButtonPressed", "frames 2");
+                Assert.Null(TestGame.Find<PopUpSubscriptionFullScreen>());
+                Assert.Equal(1, closed);
+            }
+            finally
+            {
+                UIEvents.SubscriptionClosed -= onClosed;
+            }
+
+            TestGame.Boot(keepSave: true, keepBootOffer: true);
+            Services.AppStore.SetPaidForTest(true);
+            Services.AppStore.Purchase("store.vip.weekly");
+            TestGame.Run("frames 2");
+            Assert.Null(TestGame.Find<PopUpSubscriptionFullScreen>());
+            Assert.Empty(TestGame.Events("vip_boot_shown"));
         }
 
         [Fact]

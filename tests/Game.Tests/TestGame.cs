@@ -32,8 +32,11 @@ namespace Game.Tests
             (typeof(Core.Events.GeneralEvents), "SystemBackPressed", null),
         };
 
-        /// <summary>Starts the program on a fresh save, or on the save of the last start.</summary>
-        public static void Boot(bool keepSave = false)
+        /// <summary>
+        /// Starts the program on a fresh save, or on the save of the last start. Unless the test
+        /// keeps the full-screen VIP offer of the boot, the first frame is run and the offer closed.
+        /// </summary>
+        public static void Boot(bool keepSave = false, bool keepBootOffer = false)
         {
             Engine.Reset();
             foreach ((Type type, string field, object value) in SESSION_STATICS)
@@ -60,6 +63,10 @@ namespace Game.Tests
             }
             PlayerPrefs.FilePath = prefs;
             Host.Start();
+            if (!keepBootOffer)
+            {
+                Run("frames 1", "press PopUpSubscriptionFullScreen.OnCloseButtonPressed");
+            }
         }
 
         /// <summary>Runs Player commands, one a line; returns what they printed.</summary>

@@ -13,6 +13,18 @@ namespace Kanga.Market
             return SubscriptionEnabledClientSwitch() && MonoSingleton<GameSettingsManager>.Instance.GetGameSettings().subscriptionSettings.enabled;
         }
 
+        /// <summary>
+        /// The full-screen offer shows once a launch, on the first frame after the boot, to a
+        /// player with no subscription.
+        /// </summary>
+        private void Start()
+        {
+            if (SubscriptionBootFullScreenPopUpEnabledClientSwitch() && GetSubscriptionEnabled() && !MonoSingleton<ProductManager>.Instance.HasPurchasedSubscription())
+            {
+                PopUpSubscriptionFullScreen.ShowBootPopup();
+            }
+        }
+
         protected virtual bool SubscriptionEnabledClientSwitch()
         {
             return false;
