@@ -501,10 +501,11 @@ public class GameplayScreen : XPBarScreen
                 // or skipped, which m_readyToFillNextLevel tracks.
                 if (!PopupBase.IsTherePopupActive())
                 {
-                    // Once the timer passes 1, the auto press fires every frame. Repeats rely on
-                    // the press handlers or the screen change to stop it.
+                    // Once the timer passes 1, the auto press fires once; the bar waits again for
+                    // the XP bar or the reward screen to release it.
                     if (m_fillTimer > 1.0f)
                     {
+                        m_readyToFillNextLevel = false;
                         Win_OnHomePressed(true);
                     }
                     else
@@ -532,6 +533,7 @@ public class GameplayScreen : XPBarScreen
                 {
                     if (m_fillTimer > 1.0f)
                     {
+                        m_readyToFillNextLevel = false;
                         Win_OnNextLevelPressed(true);
                     }
                     else
@@ -765,6 +767,7 @@ public class GameplayScreen : XPBarScreen
 
     public void Pause_OnHomePressed()
     {
+        m_gamePlayFinishTime = Core.Utils.Date.GetEpochTimeMills();
         SendGameOverEvent("failed", "pause", "home");
         LooperSaveManager.DecreaseDynamicDifficulty();
 
@@ -803,6 +806,7 @@ public class GameplayScreen : XPBarScreen
 
     public void Pause_OnRestartPressed()
     {
+        m_gamePlayFinishTime = Core.Utils.Date.GetEpochTimeMills();
         SendGameOverEvent("failed", "pause", "retry");
         LooperSaveManager.DecreaseDynamicDifficulty();
 
@@ -875,9 +879,9 @@ public class GameplayScreen : XPBarScreen
         bool isTutorialCompleted = SaveDataManager.GetBool("tutorial_completed", false);
         if (paused)
         {
-            // Backgrounding only auto-pauses a live game after the tutorial, and only then is the
-            // elapsed segment counted.
-            if (!m_gameOver && !m_complete && isTutorialCompleted)
+            // Backgrounding only auto-pauses a live game after the tutorial that the pause menu has
+            // not already paused, and only then is the elapsed segment counted.
+            if (!m_gameOver && !m_complete && isTutorialCompleted && !m_pauseUI.activeSelf)
             {
                 m_pauseUI.SetActive(true);
                 SetTimeScale(0f);
@@ -937,9 +941,17 @@ public class GameplayScreen : XPBarScreen
         // if the next level is special go back to the menu
         if (IsNextLevelSpecial())
         {
-            // This assumes the screen below is level select. The level object is destroyed here
-            // because this screen is popped rather than reconfigured.
-            MonoSingleton<ScreenManager>.Instance.PopScreen();
+            // The screen below is level select when the stack holds one; otherwise this screen is
+            // replaced by it. The level object is destroyed here because this screen is not
+            // reconfigured.
+            if (MonoSingleton<ScreenManager>.Instance.GetScreenStackCount() > 1)
+            {
+                MonoSingleton<ScreenManager>.Instance.PopScreen();
+            }
+            else
+            {
+                LooperScreenManager.ReplaceScreen(LooperScreenManager.Screen.LEVEL_SELECT_SCREEN);
+            }
 
             LevelSelectScreenLooper levelSelectScreen = MonoSingleton<ScreenManager>.Instance.GetCurrentScreen().GetComponent<LevelSelectScreenLooper>();
             if (levelSelectScreen != null)

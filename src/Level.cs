@@ -32,7 +32,7 @@ public class Level : MonoBehaviour
     private List<AudioSource>       m_audioSources = new List<AudioSource>();
     private List<Track>             m_tracks;
     private List<SpawnPoint>        m_spawnPoints;
-    private List<Ball>              m_balls;
+    private List<Ball>              m_balls = new List<Ball>();
     private int                     m_currentSpawnLocation;
     private LooperServerObject.Level    m_serverLevel;
     private LooperServerObject.LevelBezierInfo  m_levelBezierInfo;
@@ -624,10 +624,9 @@ public class Level : MonoBehaviour
         {
             for (int i = 0; i < m_audioSources.Count; i++)
             {
-                // Without a progression, this unmutes the layer at m_currentSpawnLocation, which
-                // is one past the latest ball. SetMusicTrack instead unmutes the layer at the
-                // index of the ball just spawned.
-                m_audioSources[i].volume = (i == m_currentSpawnLocation ? m_musicVolume : 0f);
+                // Without a progression, this unmutes the layer of the latest ball, as SetMusicTrack
+                // does; before any spawn every layer stays muted.
+                m_audioSources[i].volume = (i == m_currentSpawnLocation - 1 ? m_musicVolume : 0f);
             }
         }
     }
@@ -836,9 +835,8 @@ public class Level : MonoBehaviour
                 float pulse = ((1f + (Mathf.Sin(Mathf.Lerp(0f, 2 * Mathf.PI, progressInTrack)))) / 20f);
                 ball.gameObject.transform.localScale = new Vector3(ball.transform.localScale.x + pulse, ball.transform.localScale.y + pulse, ball.transform.localScale.z + pulse);
             } else {
-                // While pulsing is disabled, this resets each ball to scale 1 every frame, which
-                // overrides ScaleBallToPlayableArea for balls in m_balls.
-                ball.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                // While pulsing is disabled, each ball keeps the scale that fits the playable area.
+                ScaleBallToPlayableArea(ball);
             }
         }
         // The timer wraps 0.5 s before the longest layer ends. With no layers the duration stays

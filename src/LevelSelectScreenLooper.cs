@@ -73,13 +73,13 @@ public class LevelSelectScreenLooper : XPBarScreen, ITableViewDataSource
     {
         base.Start();
         m_XPBarGO.ShowToolTip();
-        m_tableView.ReloadData();
 
         int numLevels = MonoSingleton<LevelManager>.Instance.GetNumLevels();
         // Ten levels per block; for example 47 levels gives 4 blocks and 20 rows, so a partial
         // block is not shown.
         int numBlocks = Mathf.FloorToInt(numLevels / 10f);
         m_nRows = numBlocks * ROWS_PER_WORLD;
+        m_tableView.ReloadData();
 
         // Screen bookkeeping and buttons are set after the table is reloaded; the scroll runs
         // last.
@@ -261,9 +261,7 @@ public class LevelSelectScreenLooper : XPBarScreen, ITableViewDataSource
     {
         yield return null;
         int lastLevel = MonoSingleton<LevelManager>.Instance.GetLastLevelCompletedForCustomiseScreen() + 1; // +1 because last completed is the playable level
-        // Unlike the other two methods, this subtracts 2 after multiplying; with 3 per row and 5
-        // rows that gives 13, not 12.
-        int levelsPerGroup = m_cellConfig.LevelsPerRow * m_cellConfig.RowsPerBlock - 2; // This -2 is to account for the title and special level cell
+        int levelsPerGroup = MonoSingleton<LevelManager>.Instance.GetLevelsPerWorld();
         int worldID = lastLevel / levelsPerGroup;
         float firstRowOfGroup = ROWS_PER_WORLD * worldID;
         float newScroll = m_tableView.GetScrollForIndex((int)firstRowOfGroup, true);

@@ -187,6 +187,13 @@ public class MissionHandler : BaseBehaviour
 		newQuest.IsNew = true;
 		m_currentQuest = newQuest;
 
+		// With no card (disabled, or none was built) there is nothing to replace: Init builds the
+		// new quest's card when this is enabled again.
+		if( m_widget == null )
+		{
+			return;
+		}
+
 		// With m_waitForOutro set, the new card is only built once the old card's outro calls
 		// back.
 		if( m_waitForOutro )

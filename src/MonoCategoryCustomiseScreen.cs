@@ -166,9 +166,9 @@ public class MonoCategoryCustomiseScreen : XPBarScreen, ITableViewDataSource
                         if (itemInfo && itemInfo.category == CATEGORY_BEAT && !m_inventoryItems.Contains(item))
                         {
                             // Each subscription beat goes in at index 1, after the first sorted
-                            // item, so later inserts come before earlier ones. This needs a
-                            // non-empty list.
-                            m_inventoryItems.Insert(1, item);
+                            // item, so later inserts come before earlier ones; in an empty list it
+                            // goes first.
+                            m_inventoryItems.Insert(Mathf.Min(1, m_inventoryItems.Count), item);
                         }
                     }
                 }

@@ -35,4 +35,13 @@ public class RenderedTrackImage : RenderedTrackImageBase
         transform.SetAsLastSibling();
         m_material.SetColor(Uniforms._Color, highlighted ? m_highlightColor : m_normalColor);
     }
+
+    private void OnDestroy()
+    {
+        // The instance made by reading .material is this object's to destroy.
+        if (m_material != null)
+        {
+            Destroy(m_material);
+        }
+    }
 }

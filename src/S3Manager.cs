@@ -64,9 +64,9 @@ public class S3Manager : MonoSingleton<S3Manager>
         WWW www = new WWW(S3_CHALLENGE_MODE_URL);
         yield return www;
 
-        // An empty body counts as a failure and triggers a retry after the backoff; there is no
-        // limit on retries.
-        if (!string.IsNullOrEmpty(www.text))
+        // An error or an empty body counts as a failure and triggers a retry after the backoff;
+        // there is no limit on retries.
+        if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
         {
             //parse and send them to game manager for storage.
             SendReceivedChallengesEvent(www.text);
@@ -86,7 +86,7 @@ public class S3Manager : MonoSingleton<S3Manager>
         WWW www = new WWW(S3_GAME_SETTINGS_URL);
         yield return www;
 
-        if (!string.IsNullOrEmpty(www.text))
+        if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
         {
             //parse and send them to game manager for storage.
             SendReceivedGameSettingsEvent(www.text);

@@ -48,12 +48,9 @@ namespace LooperServers
             m_delegate.GetLevelsSuccess(objHandler);
         }
 
-        /// <summary>
-        /// Failures are not passed to the delegate; GetLevelsFail is never called from here.
-        /// </summary>
         public void GetLevelsFailedCallback(Hashtable error)
         {
-
+            m_delegate.GetLevelsFail(error);
         }
 
         /// <summary>

@@ -242,7 +242,7 @@ namespace UnityEngine
         }
     }
 
-    // Done at once: yielding it waits for the next frame.
+    // Done at once: yielding it waits for the next frame. A missing file is a 404 with no body.
     public class WWW
     {
         public WWW(string url)
@@ -250,9 +250,13 @@ namespace UnityEngine
             string folder = Environment.GetEnvironmentVariable("LOOPER_WWW_DIR") ?? Path.Combine(AppContext.BaseDirectory, "RemoteFiles");
             string file = folder + Uri.UnescapeDataString(new Uri(url).AbsolutePath);
             bytes = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+            error = File.Exists(file) ? null : "404 Not Found";
         }
 
         public byte[] bytes { get; }
+
+        /// <summary>Null when the request succeeded.</summary>
+        public string error { get; }
 
         public string text
         {

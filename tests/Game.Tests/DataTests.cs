@@ -185,18 +185,39 @@ namespace Game.Tests
                 WithEnv(SERVER_DATA, reversed, () => TestGame.Boot(keepSave: true));
                 Assert.Equal(new[] { "level_01", "level_20" }, firstLevels);
 
-                // A failed request reaches nobody: the cached levels stay.
+                // A failed request reaches the level manager, and the cached levels stay.
                 ageCache();
                 firstLevels.Clear();
                 string printed = Printed(() => WithEnv(SERVER_DATA, noLevels, () => TestGame.Boot(keepSave: true)));
                 Assert.Equal(new[] { "level_20" }, firstLevels);
                 Assert.Equal(20, MonoSingleton<LevelManager>.Instance.GetNumLevels());
-                Assert.DoesNotContain("Levels request failed", printed);
+                Assert.Contains("Levels request failed", printed);
             }
             finally
             {
                 GameEvents.LevelsUpdated -= record;
             }
+        }
+
+        [Fact]
+        public void ALevelWhoseCurveIsMissingIsBuiltWithoutTracksAndRuns()
+        {
+            string noCurve = Folder(folder =>
+            {
+                string file = Path.Combine(folder, "harmony_levels.json");
+                JsonArray documents = JsonNode.Parse(File.ReadAllText(file)).AsArray();
+                documents.First(d => (string)d["objectID"] == "level_01")["svg_file_resource_id"] = "no_such_track";
+                File.WriteAllText(file, documents.ToJsonString());
+            });
+
+            string printed = Printed(() => WithEnv(SERVER_DATA, noCurve, () =>
+            {
+                TestGame.BootToFirstLevel();
+                TestGame.Run("frames 3");
+            }));
+            Assert.NotNull(TestGame.Find<GameplayScreen>());
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Track>());
+            Assert.DoesNotContain("Exception", printed);
         }
 
         [Fact]

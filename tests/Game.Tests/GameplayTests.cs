@@ -114,8 +114,10 @@ namespace Game.Tests
             Assert.Equal(3, widgets.Length);
             for (int beat = 0; beat < 2; beat++)
             {
-                Run(TAP, "frames 1");
+                Run(TAP);
                 Ball ball = Balls().Last();
+                Vector3 fitted = ball.transform.localScale;
+                Run("frames 1");
                 Assert.Equal(beat + 1, Balls().Length);
                 Assert.StartsWith("Ball_beat_classic", ball.name);
                 Assert.Equal(MonoSingleton<BeatColourManager>.Instance.GetColourData(beat).m_bodyColour, ball.GetComponentInChildren<SpriteRenderer>().color);
@@ -127,6 +129,7 @@ namespace Game.Tests
                 Vector3 position = ball.transform.position;
                 Run("wait 1.5");
                 Assert.False(Near(position, ball.transform.position));
+                Assert.True(Near(fitted, ball.transform.localScale));
             }
         }
 
@@ -379,6 +382,23 @@ namespace Game.Tests
             Assert.Null(Gameplay());
             Assert.NotNull(MonoSingleton<ScreenManager>.Instance.GetCurrentScreen().GetComponent<LevelSelectScreenLooper>());
             Assert.Equal("auto_home", NextOption());
+        }
+
+        [Fact]
+        public void NextLevelBeforeASpecialLevelFromTheOnlyScreenReplacesItWithLevelSelect()
+        {
+            BootToFirstLevel();
+            for (int i = 0; i < 8; i++)
+            {
+                Run(PRESS + "OnSkipLevelPressed", "frames 5");
+            }
+            Run(TAP, TAP, "wait 2.5", TAP, "wait 3.5");
+            Assert.True(Active("LevelComplete"));
+            Assert.Equal(1, MonoSingleton<ScreenManager>.Instance.GetScreenStackCount());
+
+            Assert.DoesNotContain("error", Run(PRESS + "Win_OnNextLevelPressed false", "frames 5"));
+            Assert.Null(Gameplay());
+            Assert.NotNull(MonoSingleton<ScreenManager>.Instance.GetCurrentScreen().GetComponent<LevelSelectScreenLooper>());
         }
 
         [Fact]

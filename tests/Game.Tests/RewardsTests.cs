@@ -200,6 +200,13 @@ namespace Game.Tests
             Assert.Contains("Description [Text] \"Visit the customise screen\"", shown);
             Assert.Contains("Progress [Text] \"0/1\"", shown);
             Assert.Single(Object.FindObjectsOfType<MissionWidget>());
+
+            // Leaving the start screen while the completed card plays its animation still replaces
+            // the quest, and the card comes back with the next one.
+            string printed = TestGame.Run("press StartScreen.OnCustomisePressed", "frames 5", "back", "press StartScreen.OnCustomisePressed", "frames 5", "back", "frames 10");
+            Assert.DoesNotContain("Exception", printed);
+            Assert.Contains("Description [Text] \"Win 5 levels\"", TestGame.Run("show"));
+            Assert.Single(Object.FindObjectsOfType<MissionWidget>());
         }
 
         [Fact]
