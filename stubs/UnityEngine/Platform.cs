@@ -249,8 +249,9 @@ namespace UnityEngine
         {
             string folder = Environment.GetEnvironmentVariable("LOOPER_WWW_DIR") ?? Path.Combine(AppContext.BaseDirectory, "RemoteFiles");
             string file = folder + Uri.UnescapeDataString(new Uri(url).AbsolutePath);
-            bytes = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
-            error = File.Exists(file) ? null : "404 Not Found";
+            bool found = File.Exists(file);
+            bytes = found ? File.ReadAllBytes(file) : new byte[0];
+            error = found ? null : "404 Not Found";
         }
 
         public byte[] bytes { get; }
